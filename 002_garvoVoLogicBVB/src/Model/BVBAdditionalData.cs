@@ -1,0 +1,16 @@
+using System;
+using garvoVo.BaseLogic.BaseModel;
+
+namespace garvoVo.Logic.BVB.Model
+{
+    /// <summary>
+    /// Setup data stored with a game.
+    /// </summary>
+    [Serializable]
+    public class BVBAdditionalData : IAdditionalGameData
+    {
+        public int RandomSeed { get; set; }
+
+        public SetupRule SetupRule { get; set; }
+    }
+}
