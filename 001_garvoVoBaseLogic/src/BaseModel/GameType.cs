@@ -13,6 +13,9 @@ namespace garvoVo.BaseLogic.BaseModel {
         Local,
         Tutorial,
         Replay,
-        League
+        League,
+        Custom,
+        AIOnly,
+        Network
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using garvoVo.BaseLogic.LeagueSystem;
-using garvoVo.BaseLogic.PlayerRanking.PlayerRating;
 using garvoVo.BaseLogic.Social;
 
 namespace garvoVo.BaseLogic.BaseModel

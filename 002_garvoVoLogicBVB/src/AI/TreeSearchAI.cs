@@ -3920,7 +3920,7 @@ namespace garvoVo.Logic.BVB.AI
                             // them.
                             gameCopy.RoundDescription.ActionToComplete = new TakeGoodsAction { PreviousDepot = firstTakeDepot, Limited = firstTakeLimited };
                             break;
-                        case STAGE.InitialCastle:
+                        case STAGE.CastleBonus:
                             gameCopy.RoundDescription.ActionToComplete = new CastleAction();
                             break;
                         case STAGE.IgnoreGoods:

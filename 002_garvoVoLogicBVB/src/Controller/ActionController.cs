@@ -1839,7 +1839,7 @@ namespace garvoVo.Logic.BVB.Controller
 
             switch (game.SetupRule)
             {
-                    case SetupRule.NormalSetMap:
+                    case SetupRule.BasicSetup:
                     for (int i = 0; i < game.PlayerOrder.Count; i++)
                     {
                         Player player = game.Players[game.PlayerOrder[i]];
@@ -2386,6 +2386,8 @@ namespace garvoVo.Logic.BVB.Controller
                 }
             }
 
+            // RequestUndo reverses the action for the player it was done for.
+            action.UndoPlayer = activeplayer.Id;
             switch (action.Type)
             {
                 case ActionType.Continue:

@@ -148,9 +148,9 @@ namespace garvoVo.Logic.BVB.Controller
                 else
                     aiPlayers++;
             }
-            // The match ends once at most one player has dropped out, or when the match is
+            // The match ends once fewer than two players remain in it, or when the match is
             // AI-only. Otherwise the AI takes over the surrendered seat.
-            if(aiPlayers<=1 || data.MetaGameInfos.GameType==GameType.AIOnly)
+            if(humanPlayers<=1 || data.MetaGameInfos.GameType==GameType.AIOnly)
                 EndPhase(data, messageManager);
             else
                 messageManager.DisplayAITakeover(surrenderid);

@@ -1,5 +1,6 @@
 using System;
 using garvoVo.BaseLogic.BaseModel;
+using garvoVo.BaseLogic.Social;
 
 namespace garvoVo.Logic.BVB.Model
 {
@@ -12,5 +13,7 @@ namespace garvoVo.Logic.BVB.Model
         public int RandomSeed { get; set; }
 
         public SetupRule SetupRule { get; set; }
+
+        public CustomGameTimeoutMode CustomGameTimeoutMode { get; set; }
     }
 }
