@@ -52,6 +52,7 @@ namespace garvoVo.Tests
             Assert.Equal(new[] { basic.PlayerOrder[0] }, basic.AwaitingInputFromPlayers);
             Assert.Equal(3, basic.Players[basic.PlayerOrder[0]].Dice.Length);
             Assert.All(basic.Players.Values, p => Assert.Equal(0, p.Map.Fields[24].TileId));
+            Assert.All(basic.Players.Values, p => Assert.Equal(p.Map.Fields[24].NeighborIds, BB7x7.BBtoList(p.Map.ReachableFieldBB)));
             Assert.Equal(0, basic.CurrentPhaseIndex);
             Assert.Equal(1, basic.CurrentRoundIndex);
 

@@ -1845,14 +1845,14 @@ namespace garvoVo.Logic.BVB.Controller
                         Player player = game.Players[game.PlayerOrder[i]];
                         player.Map = GameComponentController.CreateMap(1);
                         // On the normal map the castle starts on field 24, the centre of the 7x7
-                        // grid. The castle marking matches ExecuteMapChoiceAndPlaceCastleAction,
-                        // but ReachableFieldBB is not set here.
+                        // grid. The castle marking matches ExecuteMapChoiceAndPlaceCastleAction.
                         player.Map.Fields[24].TileId = 0;
                         player.Map.FilledFields.bb |= BB7x7.SINGLE_SQUARE[24];
                         player.Map.Regions[player.Map.Fields[24].RegionId].NumberCompleted++;
                         player.Map.FirstCastlePos = 24;
                         player.Map.ReachableFieldIds =
                             new List<int>(player.Map.Fields[24].NeighborIds);
+                        player.Map.ReachableFieldBB = new BB7x7(BB7x7.NeighboringEmpty(player.Map.FilledFields));
                     }
                         game.RoundDescription.EnqueuedActions.Add(new PhaseStartAction());
                     break;
