@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using garvoVo.BaseLogic.AI;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.MatchMaking;
 using garvoVo.Logic.BVB.AI;
 using garvoVo.Logic.BVB.Controller;
+using garvoVo.Logic.BVB.Messages.Signals;
 using garvoVo.Logic.BVB.Model;
+using garvoVo.Logic.BVB.Model.Actions;
 
 namespace garvoVo.Tests
 {
@@ -50,6 +53,66 @@ namespace garvoVo.Tests
             GameLogicController.RequestTakeWorker(game, playerId, mm, 0);
             GameLogicController.RequestTakeWorker(game, playerId, mm, 1);
             GameLogicController.RequestEndTurn(game, playerId, mm);
+        }
+
+        /// <summary>
+        /// Plays one decision of the awaited human seat through the server, as the host does with
+        /// what a player sends: a legal move drawn at random becomes the player's signal, and an
+        /// end of turn goes to EndTurnOnServer.
+        /// </summary>
+        public static void PlayHumanDecision(BackendGameLogicController backend, Game game, ServerMessageManager smm, Random random)
+        {
+            Guid id = game.AwaitingInputFromPlayers.Concat(game.AwaitingEndTurnFromPlayers).First();
+            BVBActionBase pending = game.RoundDescription.ActionToComplete;
+            BaseBVBAI.STAGE stage = game.AwaitingInputFromPlayers.Contains(id) ? BaseBVBAI.STAGE.PlayerTurn : BaseBVBAI.STAGE.EndTurn;
+            if (game.GamePhase == GamePhase.ChooseMapPlaceCastle && stage == BaseBVBAI.STAGE.PlayerTurn)
+                stage = BaseBVBAI.STAGE.InitialCastle;
+            var stages = new Dictionary<ActionType, BaseBVBAI.STAGE>
+            {
+                { ActionType.Castle, BaseBVBAI.STAGE.CastleBonus }, { ActionType.TakeGoods, BaseBVBAI.STAGE.TakeGoods },
+                { ActionType.SelectGoodsToIgnore, BaseBVBAI.STAGE.IgnoreGoods }, { ActionType.TakeTileFreely, BaseBVBAI.STAGE.TakeFreely },
+                { ActionType.PlaceTileFreely, BaseBVBAI.STAGE.PlaceFreely }, { ActionType.SellGoodsFreely, BaseBVBAI.STAGE.SellFreely }
+            };
+            if (pending != null)
+                stage = stages[pending.Type];
+            var take = pending as TakeGoodsAction;
+            var ignore = pending as SelectGoodsToIgnoreAction;
+            List<AIActionHolder> moves = BaseBVBAI.GetAppropriateActions(id, game, stage,
+                take != null ? take.PreviousDepot : ignore != null ? ignore.DepotIndex : -1, ignore != null ? ignore.AmountToIgnore : -1,
+                game.Players[id].OptionalMapID, (pending as TakeTileFreelyAction)?.Types, take != null && take.Limited, -1, new ActionLimiter());
+            AIActionHolder move = moves[random.Next(moves.Count)];
+            object[] a = (object[]) move.Arguments;
+            Guid g = game.Id;
+            switch (move.ActionIdentifier)
+            {
+                case "EndTurn":
+                    backend.EndTurnOnServer(game, id, smm);
+                    return;
+                case "RequestCompleteIntegerList":
+                    backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(new RequestCompleteIntegerListSignal(g, (List<int>) a[0]));
+                    return;
+                case "RequestCompleteInteger":
+                    backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(new RequestCompleteIntegerSignal(g, (int) a[0]));
+                    return;
+                case "RequestMapChoiceAndPlaceCastle":
+                    backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(new RequestMapChoiceAndPlaceCastleSignal(g, (bool) a[0], (int) a[1]));
+                    return;
+                case "RequestTakeTile":
+                    backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(new RequestTakeTileSignal(g, (int) a[0], (int) a[1], (int) a[2], (int) a[3], (int) a[4]));
+                    return;
+                case "RequestPlaceTile":
+                    backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(new RequestPlaceTileSignal(g, (int) a[0], (int) a[1], (int) a[2]));
+                    return;
+                case "RequestSellGoods":
+                    backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(new RequestSellGoodsSignal(g, (int) a[0], (int) a[1]));
+                    return;
+                case "BuyTile":
+                    backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(new RequestBuyTileSignal(g, (int) a[0], (int) a[1], (int) a[2], (int) a[3]));
+                    return;
+                case "TakeWorker":
+                    backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(new RequestTakeWorkerSignal(g, (int) a[0]));
+                    return;
+            }
         }
 
         /// <summary>

@@ -1,283 +1,293 @@
 using System;
 using System.Collections.Generic;
 using garvoVo.BaseLogic.garvoVoMessaging;
+using garvoVo.BaseLogic.garvoVoMessaging.Messages;
+using garvoVo.Logic.Base.garvoVoMessaging;
+using garvoVo.Logic.BVB.AI;
 using garvoVo.Logic.BVB.Controller;
+using garvoVo.Logic.BVB.Messages.Messages;
 using garvoVo.Logic.BVB.Model;
 
 namespace garvoVo.Logic.BVB.Controller
 {
     /// <summary>
-    /// Server-side message manager for this game, built on ServerMessageManagerBase.
+    /// Server-side message manager for this game, built on ServerMessageManagerBase. Each move
+    /// goes into the stream as the message that a reload replays; the Display calls show nothing
+    /// on a server. A seat under AI control is asked its decisions by the Interaction calls, and
+    /// its own requests are applied to the game before they are sent.
     /// </summary>
     public class ServerMessageManager : ServerMessageManagerBase, IBVBMessageManager
     {
+        private IBVBAI ai;
+
+        private Game game
+        {
+            get { return (Game) Game; }
+        }
 
         protected override void InitializeAI()
         {
-            throw new NotImplementedException();
+            ai = (IBVBAI) new BackendGameLogicController().CreateServerAI(game);
+        }
+
+        private void Ask(Guid playerId, Action<IBVBAI> decide)
+        {
+            if (!game.Players[playerId].IsAI)
+                return;
+            if (ai == null)
+                InitializeAI();
+            Prompt(() => decide(ai));
+        }
+
+        /// <summary>
+        /// A human's move is applied by the caller; an AI seat's move is applied here.
+        /// </summary>
+        private void Forward(Guid playerId, Action apply, garvoVoMessageBase message)
+        {
+            if (game.Players[playerId].IsAI)
+                ApplyAndSend(apply, message);
+            else
+                SendMessage(message);
         }
 
         public void DisplayAITakeover(Guid surrenderid)
         {
-            throw new NotImplementedException();
+            SendMessage(new NotifyAiTakeOverMessage(surrenderid));
         }
 
         public void DisplayPlayerTurnEnded(Guid playerId)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayVictory(List<Guid> scoreorder)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayStartTutorial(int tutorialIndex)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayChangePhase(GamePhase gamePhase)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayMapAndCastleChoice(Guid playerId, int mapId, int firstCastlePos)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayClearDepots()
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayPhaseSetup()
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayPlayerOrderChanged(List<Guid> playerorder)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayDieResults(Guid playerId, List<int> ints)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayNewPhase(int phaseindex)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayNewRound(int roundindex)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayAddGoodToDepot(int roundindex, int depotindex, int goodtype)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayPlayerEarnedWorkers(Guid playerId, int amount)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayUseKnowledge(Guid playerId, int knowledgeId)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayPlayerEarnedSilverlings(Guid playerId, int amount)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayPlayerPayedSilverlings(Guid playerId, int amount)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayPlayerDiscardTile(Guid playerId, int targetslot, int tileId)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayPlayerTookTile(Guid playerId, int depotIndex, int tileId, int targetslot, int tileSlotId)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayDieChanged(Guid playerId, int dieIndex, int requiredWorkers, int targetNumber)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplaySellGoods(Guid playerId, int goodsStorageIndex, int dieIndex)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayEarnScore(Guid playerId, int score)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayTilePlaced(Guid playerId, int tileId, int tilestorageindex, int targetpos, int dieIndex)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayRegionCompleted(Guid playerId, List<int> tileIds, int regionId)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayCompletionBonusEarned(Guid playerId, FieldColor regionColor, int rank)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayAdvanceOnShipTrack(Guid playerId, int newLevel)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayScoreAnimals(Guid playerId, AnimalType animalType, int regionId)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayTakeWorker(Guid playerId, int dieIndex)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayTakeTile(Guid playerId, int dieIndex, int playerTileStorageIndex, int tileDepotIndex, int tileId,
             int tileSlotIndex)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayTakeTile(Guid playerId, int dieIndex, int playerTileStorageIndex, int tileDepotIndex, int tileId)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayTransferGoodsFromDepotToPlayer(Guid playerId, int depotIndex, List<int> addedGoods)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayPlayerEarnedMineSilverlings(Guid playerId, List<int> mineIds)
         {
-            throw new NotImplementedException();
         }
 
         public void DisplayGameEndScoring(Guid playerId, int tradegoodscore, int silverlingscore, int workerscore)
         {
-            throw new NotImplementedException();
         }
 
         public void InteractionTakeTileFreely(Guid playerId, List<FieldColor> allowedColors, int buildingTile)
         {
-            throw new NotImplementedException();
+            Ask(playerId, ai => ai.DoTakeTileFreely(game, this, playerId, allowedColors));
         }
 
         public void InteractionPlaceTileFreely(Guid playerId, int buildingTile)
         {
-            throw new NotImplementedException();
+            Ask(playerId, ai => ai.DoPlaceTileFreely(game, this, playerId));
         }
 
         public void InteractionSellGoodsFreely(Guid playerId, int buildingTile)
         {
-            throw new NotImplementedException();
+            Ask(playerId, ai => ai.DoSellGoodsFreely(game, this, playerId));
         }
 
         public void InteractionEndTurn(Guid playerId)
         {
-            throw new NotImplementedException();
+            Ask(playerId, ai => ai.DoEndTurn(game, this, playerId));
         }
 
         public void InteractionChooseMapPlaceCastle(Guid playerId, int optionalboardid)
         {
-            throw new NotImplementedException();
+            Ask(playerId, ai => ai.DoChooseMapPlaceCastle(game, this, playerId, optionalboardid));
         }
 
         public void InteractionThrowDice(Guid playerId, int dieamount)
         {
-            throw new NotImplementedException();
+            Ask(playerId, ai => ai.DoThrowDice(game, this, playerId, dieamount));
         }
 
         public void InteractionPlayerTurn(Guid playerId)
         {
-            throw new NotImplementedException();
+            Ask(playerId, ai => ai.DoPlayerTurn(game, this, playerId));
         }
 
         public void InteractionCastleBonusAction(Guid playerId, int buildingTile)
         {
-            throw new NotImplementedException();
+            Ask(playerId, ai => ai.DoCastleBonusAction(game, this, playerId));
         }
 
         public void InteractionTakeGoods(Guid playerId, bool limited, int previousdepot)
         {
-            throw new NotImplementedException();
+            Ask(playerId, ai => ai.DoTakeGoods(game, this, playerId, limited, previousdepot));
         }
 
         public void InteractionSelectGoodsToIgnore(Guid playerId, int depotIndex, int amountToIgnore)
         {
-            throw new NotImplementedException();
+            Ask(playerId, ai => ai.DoSelectGoodsToIgnore(game, this, playerId, depotIndex, amountToIgnore));
         }
 
         public void RequestEndTurn(Guid playerId)
         {
-            throw new NotImplementedException();
+            Forward(playerId, () => GameLogicController.RequestEndTurn(game, playerId, this),
+                new NotifyEndTurnMessage(playerId));
         }
 
         public void RequestCompleteIntegerList(Guid playerId, List<int> list)
         {
-            throw new NotImplementedException();
+            Forward(playerId, () => GameLogicController.RequestCompleteIntegerList(game, playerId, this, list),
+                new RequestCompleteIntegerListMessage(playerId, list));
         }
 
         public void RequestMapChoiceAndPlaceCastle(Guid playerId, bool optionalMap, int castlefieldId)
         {
-            throw new NotImplementedException();
+            Forward(playerId, () => GameLogicController.RequestMapChoiceAndPlaceCastle(game, playerId, this, optionalMap, castlefieldId),
+                new RequestMapChoiceAndPlaceCastleMessage(playerId, optionalMap, castlefieldId));
         }
 
         public void RequestTakeTile(Guid playerId, int dieIndex, int tileDepotIndex, int tileId, int playerTileStorageIndex,
             int tileSlotIndex)
         {
-            throw new NotImplementedException();
+            Forward(playerId, () => GameLogicController.RequestTakeTile(game, playerId, this, dieIndex, tileDepotIndex, tileId, playerTileStorageIndex, tileSlotIndex),
+                new RequestTakeTileMessage(playerId, dieIndex, tileDepotIndex, tileId, playerTileStorageIndex, tileSlotIndex));
         }
 
         public void RequestPlaceTile(Guid playerId, int dieIndex, int playerTileStorageIndex, int targetFieldId)
         {
-            throw new NotImplementedException();
+            Forward(playerId, () => GameLogicController.RequestPlaceTile(game, playerId, this, dieIndex, playerTileStorageIndex, targetFieldId),
+                new RequestPlaceTileMessage(playerId, dieIndex, playerTileStorageIndex, targetFieldId));
         }
 
         public void RequestSellGoods(Guid playerId, int dieIndex, int goodsStorageIndex)
         {
-            throw new NotImplementedException();
+            Forward(playerId, () => GameLogicController.RequestSellGoods(game, playerId, this, dieIndex, goodsStorageIndex),
+                new RequestSellGoodsMessage(playerId, dieIndex, goodsStorageIndex));
         }
 
         public void RequestBuyTile(Guid playerId, int tileId, int playerTileStorageIndex, int tileStorageIndex,
             int tileSlotIndex)
         {
-            throw new NotImplementedException();
+            Forward(playerId, () => GameLogicController.RequestBuyTile(game, playerId, this, tileId, playerTileStorageIndex, tileStorageIndex, tileSlotIndex),
+                new RequestBuyTileMessage(playerId, tileId, playerTileStorageIndex, tileStorageIndex, tileSlotIndex));
         }
 
         public void RequestTakeWorker(Guid playerId, int dieIndex)
         {
-            throw new NotImplementedException();
+            Forward(playerId, () => GameLogicController.RequestTakeWorker(game, playerId, this, dieIndex),
+                new RequestTakeWorkerMessage(playerId, dieIndex));
         }
 
         public void RequestCompleteInteger(Guid playerId, int integer)
         {
-            throw new NotImplementedException();
+            Forward(playerId, () => GameLogicController.RequestCompleteInteger(game, playerId, this, integer),
+                new RequestCompleteIntegerMessage(playerId, integer));
         }
     }
 }

@@ -64,12 +64,12 @@ namespace garvoVo.BaseLogic.BaseController.Backend
         }
 
         /// <summary>
-        /// The end of turn goes into the stream once the rules have accepted it.
+        /// The end of turn goes into the stream once the rules have accepted it, before what the
+        /// AI seats play after it.
         /// </summary>
         public void EndTurnOnServer(IBaseGameBase game, Guid playerId, IMessageManagerBase mm)
         {
-            ServerEndTurn((TGame) game, playerId, mm);
-            ((ServerMessageManagerBase) mm).SendMessage(new NotifyEndTurnMessage(playerId));
+            ((ServerMessageManagerBase) mm).ApplyAndSend(() => ServerEndTurn((TGame) game, playerId, mm), new NotifyEndTurnMessage(playerId));
         }
 
         public TypeSwitch EndTurnTypeSwitchOnServer(IBaseGameBase game, Guid garvoVoAccountId, IMessageManagerBase mm)
