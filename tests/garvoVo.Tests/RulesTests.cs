@@ -127,11 +127,12 @@ namespace garvoVo.Tests
             Player[] players = game.PlayerOrder.Select(id => game.Players[id]).ToArray();
             Player first = players[0];
             Place(game, first, 2, 23);
-            Assert.Equal(GameComponentController.REGION_SIZE_SCORE[1] + GameComponentController.PHASE_BONUS[0], first.Score);
-            Assert.Equal(GameComponentController.REGION_SIZE_SCORE[1] + GameComponentController.PHASE_BONUS[0],
-                first.Map.Regions[first.Map.Fields[23].RegionId].ActualCompletionPoints);
+            Assert.Equal(GameComponentController.REGION_SIZE_SCORE[1] + 10, first.Score);
+            Assert.Equal(first.Score, first.Map.Regions[first.Map.Fields[23].RegionId].ActualCompletionPoints);
 
-            // Every mountain of map 1 but 17 is taken; 17 then fills the colour and its region.
+            // In the third phase, every mountain of map 1 but 17 is taken; 17 then fills the
+            // colour and its region.
+            game.CurrentPhaseIndex = 2;
             foreach (Player player in players)
             {
                 player.Map.Fields[9].TileId = player.Map.Fields[48].TileId = 4;
@@ -147,7 +148,7 @@ namespace garvoVo.Tests
                 GameComponentController.PlaceTile(1, 17, game, player, -1, mm);
                 scores.Add(player.Score - before);
             }
-            int region = GameComponentController.REGION_SIZE_SCORE[2] + GameComponentController.PHASE_BONUS[0];
+            int region = GameComponentController.REGION_SIZE_SCORE[2] + 6;
             Assert.Equal(new float[] { region + 6, region + 4, region }, scores);
             Assert.Equal(new[] { players[0].Id, players[1].Id }, game.CompletionBonuses[(int) FieldColor.Mountain]);
             Assert.Equal(new[] { FieldColor.Mountain }, players[0].BigBonuses);

@@ -23,7 +23,7 @@ namespace garvoVo.Logic.BVB.Controller
         /// <summary>
         /// Points added to a filled region's score, by the phase it is filled in.
         /// </summary>
-        public static readonly int[] PHASE_BONUS = { 10, 8, 6, 4, 2 };
+        private static readonly int[] PHASE_BONUS = { 10, 8, 6, 4, 2 };
 
         /// <summary>
         /// Colour letters of the maps, in FieldColor order: Pasture, River, City, Mountain,
