@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
+using garvoVo.BaseLogic.BaseModel;
 using garvoVo.Logic.BVB.Controller;
 using garvoVo.Logic.BVB.Model;
 using garvoVo.Logic.BVB.Model.Actions;
@@ -63,6 +64,24 @@ namespace garvoVo.Tests
                 Assert.Empty(map.ReachableFieldIds);
             }
             Assert.Equal(FieldColor.Castle, GameComponentController.CreateMap(1).Fields[24].FieldColor);
+        }
+
+        [Fact]
+        public void MapChoice_OfANetworkGameIsOfferedOnePlayerAtATime()
+        {
+            Game game = TestGames.Started(3, SetupRule.RandomSetMap, type: GameType.Network);
+            foreach (Guid id in game.PlayerOrder.ToList())
+            {
+                Player player = game.Players[id];
+                Assert.Equal(id, game.CurrentPlayer);
+                Assert.All(game.PlayerOrder.SkipWhile(other => other != id).Skip(1), other => Assert.True(game.Players[other].OptionalMapID < 1));
+                int castle = GameComponentController.CreateMap(player.OptionalMapID).FieldColorIds[(int) FieldColor.Castle][0];
+                Assert.Throws<Exception>(() => GameLogicController.RequestMapChoiceAndPlaceCastle(game, id, mm, false, 24));
+                GameLogicController.RequestMapChoiceAndPlaceCastle(game, id, mm, true, castle);
+                GameLogicController.RequestEndTurn(game, id, mm);
+            }
+            Assert.Single(game.Players.Values.Select(p => p.Map.Id).Distinct());
+            Assert.Equal(GamePhase.PlayerTurn, game.GamePhase);
         }
 
         [Fact]
