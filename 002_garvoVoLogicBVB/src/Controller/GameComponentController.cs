@@ -338,11 +338,12 @@ namespace garvoVo.Logic.BVB.Controller
                 {
                     continue;
                 }
-                for (; game.GoodsDepots[depotIndex, goodsType] > 0; game.GoodsDepots[depotIndex, goodsType]--)
+                for (int i = 0; i < game.GoodsDepots[depotIndex, goodsType]; i++)
                 {
                     PlayerController.AddGoodToPlayer(player, goodsType);
                     addedGoods.Add(goodsType);
                 }
+                game.GoodsDepots[depotIndex, goodsType] = 0;
             }
             messageManager.DisplayTransferGoodsFromDepotToPlayer(player.Id, depotIndex, addedGoods);
         }
