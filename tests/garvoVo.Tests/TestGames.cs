@@ -82,37 +82,24 @@ namespace garvoVo.Tests
                 game.Players[id].OptionalMapID, (pending as TakeTileFreelyAction)?.Types, take != null && take.Limited, -1, new ActionLimiter());
             AIActionHolder move = moves[random.Next(moves.Count)];
             object[] a = (object[]) move.Arguments;
-            Guid g = game.Id;
-            switch (move.ActionIdentifier)
+            if (move.ActionIdentifier == "EndTurn")
             {
-                case "EndTurn":
-                    backend.EndTurnOnServer(game, id, smm);
-                    return;
-                case "RequestCompleteIntegerList":
-                    backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(new RequestCompleteIntegerListSignal(g, (List<int>) a[0]));
-                    return;
-                case "RequestCompleteInteger":
-                    backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(new RequestCompleteIntegerSignal(g, (int) a[0]));
-                    return;
-                case "RequestMapChoiceAndPlaceCastle":
-                    backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(new RequestMapChoiceAndPlaceCastleSignal(g, (bool) a[0], (int) a[1]));
-                    return;
-                case "RequestTakeTile":
-                    backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(new RequestTakeTileSignal(g, (int) a[0], (int) a[1], (int) a[2], (int) a[3], (int) a[4]));
-                    return;
-                case "RequestPlaceTile":
-                    backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(new RequestPlaceTileSignal(g, (int) a[0], (int) a[1], (int) a[2]));
-                    return;
-                case "RequestSellGoods":
-                    backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(new RequestSellGoodsSignal(g, (int) a[0], (int) a[1]));
-                    return;
-                case "BuyTile":
-                    backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(new RequestBuyTileSignal(g, (int) a[0], (int) a[1], (int) a[2], (int) a[3]));
-                    return;
-                case "TakeWorker":
-                    backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(new RequestTakeWorkerSignal(g, (int) a[0]));
-                    return;
+                backend.EndTurnOnServer(game, id, smm);
+                return;
             }
+            Guid g = game.Id;
+            var signals = new Dictionary<string, Func<object>>
+            {
+                { "RequestCompleteIntegerList", () => new RequestCompleteIntegerListSignal(g, (List<int>) a[0]) },
+                { "RequestCompleteInteger", () => new RequestCompleteIntegerSignal(g, (int) a[0]) },
+                { "RequestMapChoiceAndPlaceCastle", () => new RequestMapChoiceAndPlaceCastleSignal(g, (bool) a[0], (int) a[1]) },
+                { "RequestTakeTile", () => new RequestTakeTileSignal(g, (int) a[0], (int) a[1], (int) a[2], (int) a[3], (int) a[4]) },
+                { "RequestPlaceTile", () => new RequestPlaceTileSignal(g, (int) a[0], (int) a[1], (int) a[2]) },
+                { "RequestSellGoods", () => new RequestSellGoodsSignal(g, (int) a[0], (int) a[1]) },
+                { "BuyTile", () => new RequestBuyTileSignal(g, (int) a[0], (int) a[1], (int) a[2], (int) a[3]) },
+                { "TakeWorker", () => new RequestTakeWorkerSignal(g, (int) a[0]) }
+            };
+            backend.EndTurnTypeSwitchOnServer(game, id, smm).Switch(signals[move.ActionIdentifier]());
         }
 
         /// <summary>
