@@ -25,7 +25,7 @@ namespace garvoVo.BaseLogic.BaseController.Backend
         /// <summary>
         /// Minutes a player has for a turn in a ranked match.
         /// </summary>
-        public const int RankedTurnTimeInMinutes = 5;
+        private const int RankedTurnTimeInMinutes = 5;
 
         #region Members the game overrides
 
