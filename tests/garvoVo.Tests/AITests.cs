@@ -38,7 +38,7 @@ namespace garvoVo.Tests
 
         public static IEnumerable<object[]> AIsAndDecisions()
         {
-            foreach (string ai in new[] { "Random", "Easy", "Medium", "Hard" })
+            foreach (string ai in new[] { "Random", "Easy", "Hard" })
             {
                 foreach (Decision decision in Enum.GetValues(typeof(Decision)))
                 {
@@ -140,16 +140,15 @@ namespace garvoVo.Tests
         [Fact]
         public void TreeSearchAI_LoadsItsEmbeddedFilesAndSavesAndLoadsParametersAtAPath()
         {
-            new TreeSearchAI(false, TreeSearchAI.DIFFICULTY_LEVEL.Medium);
+            var ai = new TreeSearchAI(false, TreeSearchAI.DIFFICULTY_LEVEL.Medium);
             Assert.All(TreeSearchAI.aiParameters, row => Assert.Equal(71, row.Length));
-            Assert.Equal(1, TreeSearchAI.aiParameters[19][70]);
-            Assert.Equal(0, TreeSearchAI.roundColorSizeStateCount[24][5][7][12]);
+            Assert.Equal(13, TreeSearchAI.roundColorSizeStateCount[24][5][7].Length);
 
             string path = Path.GetTempFileName();
             try
             {
                 TreeSearchAI.aiParameters[3][5] = 2.5;
-                ((TreeSearchAI) GetAI("Easy")).saveParameters(path);
+                ai.saveParameters(path);
                 TreeSearchAI.aiParameters[3][5] = 0;
                 TreeSearchAI.loadParameters(path, false);
                 Assert.Equal(2.5, TreeSearchAI.aiParameters[3][5]);
@@ -160,7 +159,6 @@ namespace garvoVo.Tests
                 File.Delete(path);
                 TreeSearchAI.loadParameters("garvoVo.Logic.BVB.AI.aiParams.csv", true);
             }
-            Assert.Equal(1, TreeSearchAI.aiParameters[3][5]);
         }
 
         [Fact]

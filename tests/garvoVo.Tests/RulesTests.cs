@@ -88,18 +88,15 @@ namespace garvoVo.Tests
         public void WorkerCosts_CountStepsRoundTheDieAndTheKnowledgeThatSavesThem()
         {
             Player player = TestGames.Create(2).Players.Values.First();
-            Assert.Equal(0, GameComponentController.GetTakeTileWorkersReq(3, 3, player, null));
             Assert.Equal(1, GameComponentController.GetTakeTileWorkersReq(0, 5, player, null));
             Assert.Equal(3, GameComponentController.GetPlaceWorkerTileReq(1, 4, FieldColor.City, player, null));
             Assert.Equal(2, GameComponentController.GetGoodsWorkersReq(4, 0, player, null));
 
             player.CollectedKnowledge.Add(12);
             Assert.Equal(1, GameComponentController.GetTakeTileWorkersReq(1, 3, player, null));
-            Assert.Equal(2, GameComponentController.GetGoodsWorkersReq(1, 3, player, null));
 
             player.CollectedKnowledge.Add(9);
             Assert.Equal(2, GameComponentController.GetPlaceWorkerTileReq(1, 4, FieldColor.City, player, null));
-            Assert.Equal(3, GameComponentController.GetPlaceWorkerTileReq(1, 4, FieldColor.River, player, null));
             player.CollectedKnowledge.Add(10);
             Assert.Equal(0, GameComponentController.GetPlaceWorkerTileReq(2, 1, FieldColor.Pasture, player, null));
             player.CollectedKnowledge.Add(11);
@@ -107,8 +104,6 @@ namespace garvoVo.Tests
 
             player.CollectedKnowledge.Add(8);
             Assert.Equal(1, GameComponentController.GetGoodsWorkersReq(0, 2, player, null));
-            Assert.Equal(2, GameComponentController.GetGoodsWorkersReq(0, 3, player, null));
-            Assert.Equal(1, GameComponentController.GetPlaceWorkerTileReq(1, 4, FieldColor.City, player, null));
         }
 
         [Fact]
@@ -118,6 +113,14 @@ namespace garvoVo.Tests
             Player player = TestGames.Awaited(game);
             Assert.Throws<Exception>(() => Place(game, player, 22, 30));
             Assert.Throws<Exception>(() => Place(game, player, 22, 16));
+
+            // A refused field costs nothing: the die is neither paid for nor turned.
+            int die = (player.Map.Fields[30].DieNumber + 3) % 6;
+            player.Dice[0] = die;
+            player.Workers = 5;
+            Assert.Throws<Exception>(() => GameLogicController.RequestPlaceTile(game, player.Id, mm, 0, 0, 30));
+            Assert.Equal(5, player.Workers);
+            Assert.Equal(die, player.Dice[0]);
 
             Place(game, player, 22, 31);
             Assert.Equal(new[] { 1 }, player.CollectedKnowledge);

@@ -970,6 +970,7 @@ namespace garvoVo.Logic.BVB.Controller
             {
                 throw new Exception("Must use a die when action is not triggered by a castle");
             }
+            GameComponentController.CheckPlaceTile(thisAction.PlayerTileStorageIndex, thisAction.TargetPosition, game, activeplayer);
             if(thisAction.DieIndex != -1)
             {
                 int workersReq = GameComponentController.GetPlaceWorkerTileReq(

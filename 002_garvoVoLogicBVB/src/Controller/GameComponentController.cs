@@ -435,13 +435,10 @@ namespace garvoVo.Logic.BVB.Controller
         #region Placement
 
         /// <summary>
-        /// Puts the stored tile on a reachable, empty field of its colour; on City, a building
-        /// type its region already holds is refused unless knowledge 1 is held. A filled region
-        /// scores its size's points and the phase bonus; the first and second player to fill a
-        /// colour earn its completion bonus. The tile's effect is queued on the round.
+        /// Refuses a field that is not reachable, not empty or of another colour; on City, a
+        /// building type its region already holds is refused unless knowledge 1 is held.
         /// </summary>
-        public static void PlaceTile(int storageIndex, int targetField, Game game, Player player, int dieIndex,
-            IBVBMessageManager messageManager)
+        public static void CheckPlaceTile(int storageIndex, int targetField, Game game, Player player)
         {
             PlayerMap map = player.Map;
             Tile tile = game.AllTiles[player.TileIDsStorage[storageIndex]];
@@ -465,7 +462,21 @@ namespace garvoVo.Logic.BVB.Controller
             {
                 throw new Exception("The region already holds a " + tile.BuildingType);
             }
+        }
 
+        /// <summary>
+        /// Puts the stored tile on the field once CheckPlaceTile accepts it. A filled region
+        /// scores its size's points and the phase bonus; the first and second player to fill a
+        /// colour earn its completion bonus. The tile's effect is queued on the round.
+        /// </summary>
+        public static void PlaceTile(int storageIndex, int targetField, Game game, Player player, int dieIndex,
+            IBVBMessageManager messageManager)
+        {
+            CheckPlaceTile(storageIndex, targetField, game, player);
+            PlayerMap map = player.Map;
+            Tile tile = game.AllTiles[player.TileIDsStorage[storageIndex]];
+            Field field = map.Fields[targetField];
+            Region region = map.Regions[field.RegionId];
             field.TileId = tile.Id;
             field.PlacedRoundIndex = 5 * game.CurrentPhaseIndex + game.CurrentRoundIndex;
             map.FilledFields.bb |= BB7x7.SINGLE_SQUARE[targetField];
