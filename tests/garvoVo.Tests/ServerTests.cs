@@ -12,6 +12,7 @@ using garvoVo.BaseLogic.Social;
 using garvoVo.Logic.Base.garvoVoMessaging;
 using garvoVo.Logic.BVB.Controller;
 using garvoVo.Logic.BVB.Messages.Messages;
+using garvoVo.Logic.BVB.Messages.Signals;
 using garvoVo.Logic.BVB.Model;
 using Xunit;
 
@@ -117,31 +118,79 @@ namespace garvoVo.Tests
             Assert.Null(game.GameSteps);
         }
 
-        [Fact]
-        public void Reload_ReplaysTheStreamOfAMatchOnAFreshMatchToTheSameState()
+        /// <summary>
+        /// The match rebuilt from its stream as the server reloads it; the host marks the seats
+        /// that were casual AI seats before the start.
+        /// </summary>
+        private Game Rebuild(Game original, List<Guid> casualSeats)
         {
-            Game original = match.Game;
             var copy = (Game) backend.CreateNewGameForReloadByTurnSteps(original);
+            backend.SetCasualAIPlayers(copy, casualSeats, null);
             IReloadMessageManager reload = backend.CreateReloadMessageManager(copy);
             backend.StartGameOnServer(copy, (IMessageManagerBase) reload);
             foreach (garvoVoMessageBase step in original.GameSteps)
             {
                 reload.HandleMessage(step);
             }
+            backend.PostReloadByTurnStepsAction(original, copy);
+            return copy;
+        }
 
-            Assert.Equal(GamePhase.EndPhase, copy.GamePhase);
+        private static void AssertSameState(Game original, Game copy)
+        {
+            Assert.Equal(original.GamePhase, copy.GamePhase);
             Assert.Equal(original.CurrentPhaseIndex, copy.CurrentPhaseIndex);
             Assert.Equal(original.CurrentRoundIndex, copy.CurrentRoundIndex);
+            Assert.Equal(original.AwaitingInputFromPlayers, copy.AwaitingInputFromPlayers);
             Assert.Equal(original.AwaitingEndTurnFromPlayers, copy.AwaitingEndTurnFromPlayers);
             foreach (Guid id in original.PlayerGuidsSorted)
             {
-                Assert.Equal(original.Players[id].Score, copy.Players[id].Score);
-                Assert.Equal(original.Players[id].Map.FilledFields.bb, copy.Players[id].Map.FilledFields.bb);
+                Player before = original.Players[id], after = copy.Players[id];
+                Assert.Equal(before.Score, after.Score);
+                Assert.Equal(before.Workers, after.Workers);
+                Assert.Equal(before.TileIDsStorage, after.TileIDsStorage);
+                Assert.Equal(before.Dice, after.Dice);
+                Assert.Equal(before.Map.FilledFields.bb, after.Map.FilledFields.bb);
             }
+        }
 
-            backend.PostReloadByTurnStepsAction(original, copy);
+        [Fact]
+        public void Reload_ReplaysTheStreamOfAMatchOnAFreshMatchToTheSameState()
+        {
+            Game original = match.Game;
+            Game copy = Rebuild(original, new List<Guid>());
+
+            Assert.Equal(GamePhase.EndPhase, copy.GamePhase);
+            AssertSameState(original, copy);
             Assert.Equal(original.MetaGameInfos.PlayerIdRankDictionary, copy.MetaGameInfos.PlayerIdRankDictionary);
             Assert.Same(original.NetworkGameInfos.AdditionalGameData, copy.NetworkGameInfos.AdditionalGameData);
+            Assert.Equal(original.GameSteps, copy.GameSteps);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Reload_RebuildsAMatchInWhichTheServerAIPlayedASeat(bool casualSeat)
+        {
+            var game = (Game) backend.CreateGame(Description(3, SetupRule.BasicSetup, 4, GameType.Custom));
+            ServerMessageManagerBase smm = backend.CreateServerMessageManager(game, game.PlayerGuidsSorted);
+            var seats = new List<Guid> { game.PlayerGuidsSorted[1] };
+            if (casualSeat)
+                backend.SetCasualAIPlayers(game, seats, smm);
+            backend.StartGameOnServer(game, smm);
+            var random = new Random(3);
+            if (!casualSeat)
+            {
+                while (!game.AwaitingInputFromPlayers.Contains(seats[0]))
+                    TestGames.PlayHumanDecision(backend, game, smm, random);
+                game.MetaGameInfos.PlayerDueTimes[seats[0]] = DateTime.UtcNow.AddMinutes(-1);
+                backend.InteractWithGameBecauseOfDueTimeExecuteOnServer(game, seats[0], smm);
+                backend.RunServerAI(game, smm, backend.CreateServerAI(game));
+            }
+            while (game.CurrentPhaseIndex < 2)
+                TestGames.PlayHumanDecision(backend, game, smm, random);
+
+            AssertSameState(game, Rebuild(game, casualSeat ? seats : new List<Guid>()));
         }
 
         [Fact]
@@ -171,33 +220,49 @@ namespace garvoVo.Tests
             Assert.True(casual.MetaGameInfos.GameEnded);
         }
 
-        [Fact]
-        public void RunServerAI_PlaysTheAISeatThroughItsTurnAndItsDice()
+        [Theory]
+        [InlineData("Turn")]
+        [InlineData("MapChoice")]
+        [InlineData("EndTurn")]
+        public void RunServerAI_PlaysWhatTheTakenOverSeatIsAwaitedFor(string awaited)
         {
-            Game game = Started(Description(3, SetupRule.BasicSetup, 4, GameType.Custom), out ServerMessageManagerBase smm);
-            Guid[] ids = game.PlayerOrder.ToArray();
-            foreach (Guid human in ids.Take(2))
+            SetupRule rule = awaited == "MapChoice" ? SetupRule.FlipSideChoice : SetupRule.BasicSetup;
+            Game game = Started(Description(3, rule, 4, GameType.Custom), out ServerMessageManagerBase smm);
+            Guid seat = game.AwaitingInputFromPlayers[0];
+            if (awaited == "EndTurn")
             {
-                backend.EndTurnTypeSwitchOnServer(game, human, smm).Switch(new Logic.BVB.Messages.Signals.RequestTakeWorkerSignal(game.Id, 0));
-                backend.EndTurnTypeSwitchOnServer(game, human, smm).Switch(new Logic.BVB.Messages.Signals.RequestTakeWorkerSignal(game.Id, 1));
-                backend.EndTurnOnServer(game, human, smm);
+                backend.EndTurnTypeSwitchOnServer(game, seat, smm).Switch(new RequestTakeWorkerSignal(game.Id, 0));
+                backend.EndTurnTypeSwitchOnServer(game, seat, smm).Switch(new RequestTakeWorkerSignal(game.Id, 1));
+                backend.SurrenderExecuteOnServer(game, seat, smm);
             }
-            game.MetaGameInfos.PlayerDueTimes[ids[2]] = DateTime.UtcNow.AddMinutes(-1);
-            backend.InteractWithGameBecauseOfDueTimeExecuteOnServer(game, ids[0], smm);
+            else
+            {
+                game.MetaGameInfos.PlayerDueTimes[seat] = DateTime.UtcNow.AddMinutes(-1);
+                backend.InteractWithGameBecauseOfDueTimeExecuteOnServer(game, seat, smm);
+            }
             int streamed = game.GameSteps.Count;
 
             backend.RunServerAI(game, smm, backend.CreateServerAI(game));
 
-            Assert.Equal(2, game.CurrentRoundIndex);
-            Assert.Equal(GamePhase.PlayerTurn, game.GamePhase);
-            Assert.False(game.Players[game.AwaitingInputFromPlayers.Single()].IsAI);
-            List<garvoVoMessageBase> played = game.GameSteps.Skip(streamed).ToList();
-            var endTurn = (NotifyEndTurnMessage) played.Single(step => step is NotifyEndTurnMessage);
-            Assert.Equal(ids[2], endTurn.PlayerId);
-            // The AI's dice of the next round come last, after its end of turn.
-            var dice = (RequestCompleteIntegerListMessage) played.Last();
-            Assert.Equal(ids[2], dice.PlayerId);
-            Assert.Equal(game.Players[ids[2]].Dice, dice.List);
+            Assert.DoesNotContain(seat, game.AwaitingInputFromPlayers.Concat(game.AwaitingEndTurnFromPlayers));
+            Assert.Contains(game.GameSteps.Skip(streamed), step => step is NotifyEndTurnMessage end && end.PlayerId == seat);
+        }
+
+        [Fact]
+        public void ALateSignalFromASeatUnderAIControl_IsAppliedAndStreamedOnceInPlayOrder()
+        {
+            Game game = Started(Description(3, SetupRule.BasicSetup, 4, GameType.Custom), out ServerMessageManagerBase smm);
+            Guid seat = game.AwaitingInputFromPlayers[0];
+            backend.SurrenderExecuteOnServer(game, seat, smm);
+
+            backend.EndTurnTypeSwitchOnServer(game, seat, smm).Switch(new RequestTakeWorkerSignal(game.Id, 0));
+
+            List<garvoVoMessageBase> played = game.GameSteps.Skip(1).ToList();
+            var late = (RequestTakeWorkerMessage) played[0];
+            Assert.Equal(seat, late.PlayerId);
+            Assert.Single(played, step => step is RequestTakeWorkerMessage worker && worker.DieIndex == 0);
+            Assert.Contains(played, step => step is NotifyEndTurnMessage end && end.PlayerId == seat);
+            AssertSameState(game, Rebuild(game, new List<Guid>()));
         }
 
         [Fact]

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using garvoVo.BaseLogic.AI;
+using garvoVo.BaseLogic.BaseController.Backend;
 using garvoVo.BaseLogic.BaseModel;
+using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.MatchMaking;
 using garvoVo.Logic.BVB.AI;
 using garvoVo.Logic.BVB.Controller;
@@ -60,7 +62,7 @@ namespace garvoVo.Tests
         /// what a player sends: a legal move drawn at random becomes the player's signal, and an
         /// end of turn goes to EndTurnOnServer.
         /// </summary>
-        public static void PlayHumanDecision(BackendGameLogicController backend, Game game, ServerMessageManager smm, Random random)
+        public static void PlayHumanDecision(IBackendGameLogicController backend, Game game, ServerMessageManagerBase smm, Random random)
         {
             Guid id = game.AwaitingInputFromPlayers.Concat(game.AwaitingEndTurnFromPlayers).First();
             BVBActionBase pending = game.RoundDescription.ActionToComplete;

@@ -28,6 +28,8 @@ namespace garvoVo.BaseLogic.garvoVoMessaging
 
         /// <summary>
         /// Stamps the message with the game's id and a new MessageID and adds it to GameSteps.
+        /// The AI answers to the prompts that the move raised follow it, so the stream keeps the
+        /// order in which moves were made.
         /// </summary>
         public void SendMessage(garvoVoMessageBase message)
         {
@@ -36,11 +38,12 @@ namespace garvoVo.BaseLogic.garvoVoMessaging
             if (Game.GameSteps == null)
                 Game.GameSteps = new List<garvoVoMessageBase>();
             Game.GameSteps.Add(message);
+            if (applying == 0)
+                AnswerPrompts();
         }
 
         /// <summary>
-        /// Applies a move and sends its message. The AI answers to the prompts that the move
-        /// raises wait until then, so the stream keeps the order in which moves were made.
+        /// Applies a move and sends its message.
         /// </summary>
         public void ApplyAndSend(Action apply, garvoVoMessageBase message)
         {
@@ -54,21 +57,18 @@ namespace garvoVo.BaseLogic.garvoVoMessaging
                 applying--;
             }
             SendMessage(message);
-            if (applying == 0)
-                AnswerPrompts();
         }
 
         /// <summary>
-        /// An AI seat is asked to decide: at once, or once the move being applied is sent.
+        /// An AI seat is asked to decide once the move that raised the prompt is sent, or once
+        /// the match's start is through.
         /// </summary>
         protected void Prompt(Action answer)
         {
             prompts.Add(answer);
-            if (applying == 0)
-                AnswerPrompts();
         }
 
-        private void AnswerPrompts()
+        public void AnswerPrompts()
         {
             if (answering)
                 return;

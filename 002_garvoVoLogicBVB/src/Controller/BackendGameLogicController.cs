@@ -13,6 +13,7 @@ using garvoVo.Logic.BVB.AI;
 using garvoVo.Logic.BVB.Messages;
 using garvoVo.Logic.BVB.Messages.Signals;
 using garvoVo.Logic.BVB.Model;
+using garvoVo.Logic.BVB.Model.Actions;
 
 namespace garvoVo.Logic.BVB.Controller
 {
@@ -137,14 +138,55 @@ namespace garvoVo.Logic.BVB.Controller
             var _ai = (IBVBAI) ai;
             var _mm = (IBVBMessageManager) mm;
             // Only the first awaiting AI is played per call; with several AI players awaiting
-            // input, each needs its own call. A default Guid result means no awaiting player is an
-            // AI.
-            var aiGuid = game.AwaitingInputFromPlayers.FirstOrDefault(guid => game.Players[guid].IsAI);
+            // input or the end of their turn, each needs its own call. A default Guid result means
+            // no awaiting player is an AI.
+            var aiGuid = game.AwaitingInputFromPlayers.Concat(game.AwaitingEndTurnFromPlayers).FirstOrDefault(guid => game.Players[guid].IsAI);
             if (aiGuid == default(Guid))
             {
                 throw new Exception("No AI Player found, but RunServerAI called.");
             }
-            _ai.DoPlayerTurn(game, _mm, aiGuid);
+            // The AI answers what the seat is awaited for, as the rules' prompt for it asks.
+            ((ServerMessageManager) (object) mm).Decide(() =>
+            {
+                var pending = game.RoundDescription.ActionToComplete;
+                if (!game.AwaitingInputFromPlayers.Contains(aiGuid))
+                {
+                    _ai.DoEndTurn(game, _mm, aiGuid);
+                    return;
+                }
+                if (game.GamePhase == GamePhase.ChooseMapPlaceCastle)
+                {
+                    _ai.DoChooseMapPlaceCastle(game, _mm, aiGuid, game.Players[aiGuid].OptionalMapID);
+                    return;
+                }
+                switch (pending == null ? ActionType.PlayerTurn : pending.Type)
+                {
+                    case ActionType.Castle:
+                        _ai.DoCastleBonusAction(game, _mm, aiGuid);
+                        break;
+                    case ActionType.TakeGoods:
+                        _ai.DoTakeGoods(game, _mm, aiGuid, ((TakeGoodsAction) pending).Limited, ((TakeGoodsAction) pending).PreviousDepot);
+                        break;
+                    case ActionType.SelectGoodsToIgnore:
+                        _ai.DoSelectGoodsToIgnore(game, _mm, aiGuid, ((SelectGoodsToIgnoreAction) pending).DepotIndex, ((SelectGoodsToIgnoreAction) pending).AmountToIgnore);
+                        break;
+                    case ActionType.TakeTileFreely:
+                        _ai.DoTakeTileFreely(game, _mm, aiGuid, ((TakeTileFreelyAction) pending).Types);
+                        break;
+                    case ActionType.PlaceTileFreely:
+                        _ai.DoPlaceTileFreely(game, _mm, aiGuid);
+                        break;
+                    case ActionType.SellGoodsFreely:
+                        _ai.DoSellGoodsFreely(game, _mm, aiGuid);
+                        break;
+                    case ActionType.ThrowDie:
+                        _ai.DoThrowDice(game, _mm, aiGuid, ((ThrowDieAction) pending).DieAmount);
+                        break;
+                    default:
+                        _ai.DoPlayerTurn(game, _mm, aiGuid);
+                        break;
+                }
+            });
         }
 
         public override IBaseAi CreateServerAI(Game game)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using garvoVo.BaseLogic.garvoVoMessaging;
 using garvoVo.BaseLogic.garvoVoMessaging.Messages;
+using garvoVo.BaseLogic.Tools;
 using garvoVo.Logic.Base.garvoVoMessaging;
 using garvoVo.Logic.BVB.AI;
 using garvoVo.Logic.BVB.Controller;
@@ -14,11 +15,14 @@ namespace garvoVo.Logic.BVB.Controller
     /// Server-side message manager for this game, built on ServerMessageManagerBase. Each move
     /// goes into the stream as the message that a reload replays; the Display calls show nothing
     /// on a server. A seat under AI control is asked its decisions by the Interaction calls, and
-    /// its own requests are applied to the game before they are sent.
+    /// the requests made while an AI decides are applied to the game before they are sent.
     /// </summary>
     public class ServerMessageManager : ServerMessageManagerBase, IBVBMessageManager
     {
         private IBVBAI ai;
+        private int deciding;
+        private CoreClrRandom matchRandom;
+        private CoreClrRandom aiRandom;
 
         private Game game
         {
@@ -36,18 +40,55 @@ namespace garvoVo.Logic.BVB.Controller
                 return;
             if (ai == null)
                 InitializeAI();
-            Prompt(() => decide(ai));
+            Prompt(() => Decide(() => decide(ai)));
         }
 
         /// <summary>
-        /// A human's move is applied by the caller; an AI seat's move is applied here.
+        /// An AI decides with a generator of its own: what it draws, and what its searches on
+        /// copies of the game draw, leave the match's generator as a replay finds it. Its moves
+        /// are applied with the match's generator.
+        /// </summary>
+        public void Decide(Action decide)
+        {
+            if (deciding++ == 0)
+            {
+                matchRandom = game.RandGenerator;
+                game.RandGenerator = aiRandom ?? (aiRandom = new CoreClrRandom(game.RandomSeed));
+            }
+            try
+            {
+                decide();
+            }
+            finally
+            {
+                if (--deciding == 0)
+                    game.RandGenerator = matchRandom;
+            }
+        }
+
+        /// <summary>
+        /// A player's signal is applied by the type switch before it is forwarded; a move the AI
+        /// makes while it decides is applied here.
         /// </summary>
         private void Forward(Guid playerId, Action apply, garvoVoMessageBase message)
         {
-            if (game.Players[playerId].IsAI)
-                ApplyAndSend(apply, message);
-            else
+            if (deciding == 0)
+            {
                 SendMessage(message);
+                return;
+            }
+            ApplyAndSend(() =>
+            {
+                game.RandGenerator = matchRandom;
+                try
+                {
+                    apply();
+                }
+                finally
+                {
+                    game.RandGenerator = aiRandom;
+                }
+            }, message);
         }
 
         public void DisplayAITakeover(Guid surrenderid)

@@ -101,6 +101,7 @@ namespace garvoVo.BaseLogic.BaseController.Backend
         public void StartGameOnServer(IBaseGameBase game, IMessageManagerBase mm)
         {
             new TLogic().StartGame((TGame) game, mm);
+            (mm as ServerMessageManagerBase)?.AnswerPrompts();
         }
 
         public IAdditionalGameData FinalizeAdditionalDataForCustomGame(IBaseGameBase game, IAdditionalGameData descAdditionalGameData)
@@ -146,10 +147,12 @@ namespace garvoVo.BaseLogic.BaseController.Backend
         }
 
         /// <summary>
-        /// Carries over what a replay cannot rebuild: the original's meta and network infos.
+        /// Carries over what a replay cannot rebuild: the original's meta and network infos, and
+        /// its stream, which the replay reads but does not record.
         /// </summary>
         public void PostReloadByTurnStepsAction(IBaseGameBase original, IBaseGameBase newgame)
         {
+            newgame.GameSteps = original.GameSteps?.ToList();
             newgame.MetaGameInfos = new MetaGameInfos(original.MetaGameInfos);
             newgame.NetworkGameInfos = new NetworkGameInfos(original.NetworkGameInfos);
         }
