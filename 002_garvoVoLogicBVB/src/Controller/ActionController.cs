@@ -1043,6 +1043,7 @@ namespace garvoVo.Logic.BVB.Controller
                 {
                     throw new Exception("No tile at storage location");
                 }
+                GameComponentController.CheckPlaceTile(tileStorageIndex, targetPosition, game, activeplayer);
                 GameComponentController.PlaceTile(tileStorageIndex, targetPosition,
                     game, activeplayer, -1, messageManager);
                 activeplayer.TileIDsStorage[tileStorageIndex] = -1;

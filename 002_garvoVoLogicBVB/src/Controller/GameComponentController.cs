@@ -472,7 +472,6 @@ namespace garvoVo.Logic.BVB.Controller
         public static void PlaceTile(int storageIndex, int targetField, Game game, Player player, int dieIndex,
             IBVBMessageManager messageManager)
         {
-            CheckPlaceTile(storageIndex, targetField, game, player);
             PlayerMap map = player.Map;
             Tile tile = game.AllTiles[player.TileIDsStorage[storageIndex]];
             Field field = map.Fields[targetField];

@@ -70,7 +70,7 @@ namespace garvoVo.Logic.BVB.Controller
         /// A player's signal is applied by the type switch before it is forwarded; a move the AI
         /// makes while it decides is applied here.
         /// </summary>
-        private void Forward(Guid playerId, Action apply, garvoVoMessageBase message)
+        private void Forward(Action apply, garvoVoMessageBase message)
         {
             if (deciding == 0)
             {
@@ -277,57 +277,57 @@ namespace garvoVo.Logic.BVB.Controller
 
         public void RequestEndTurn(Guid playerId)
         {
-            Forward(playerId, () => GameLogicController.RequestEndTurn(game, playerId, this),
+            Forward(() => GameLogicController.RequestEndTurn(game, playerId, this),
                 new NotifyEndTurnMessage(playerId));
         }
 
         public void RequestCompleteIntegerList(Guid playerId, List<int> list)
         {
-            Forward(playerId, () => GameLogicController.RequestCompleteIntegerList(game, playerId, this, list),
+            Forward(() => GameLogicController.RequestCompleteIntegerList(game, playerId, this, list),
                 new RequestCompleteIntegerListMessage(playerId, list));
         }
 
         public void RequestMapChoiceAndPlaceCastle(Guid playerId, bool optionalMap, int castlefieldId)
         {
-            Forward(playerId, () => GameLogicController.RequestMapChoiceAndPlaceCastle(game, playerId, this, optionalMap, castlefieldId),
+            Forward(() => GameLogicController.RequestMapChoiceAndPlaceCastle(game, playerId, this, optionalMap, castlefieldId),
                 new RequestMapChoiceAndPlaceCastleMessage(playerId, optionalMap, castlefieldId));
         }
 
         public void RequestTakeTile(Guid playerId, int dieIndex, int tileDepotIndex, int tileId, int playerTileStorageIndex,
             int tileSlotIndex)
         {
-            Forward(playerId, () => GameLogicController.RequestTakeTile(game, playerId, this, dieIndex, tileDepotIndex, tileId, playerTileStorageIndex, tileSlotIndex),
+            Forward(() => GameLogicController.RequestTakeTile(game, playerId, this, dieIndex, tileDepotIndex, tileId, playerTileStorageIndex, tileSlotIndex),
                 new RequestTakeTileMessage(playerId, dieIndex, tileDepotIndex, tileId, playerTileStorageIndex, tileSlotIndex));
         }
 
         public void RequestPlaceTile(Guid playerId, int dieIndex, int playerTileStorageIndex, int targetFieldId)
         {
-            Forward(playerId, () => GameLogicController.RequestPlaceTile(game, playerId, this, dieIndex, playerTileStorageIndex, targetFieldId),
+            Forward(() => GameLogicController.RequestPlaceTile(game, playerId, this, dieIndex, playerTileStorageIndex, targetFieldId),
                 new RequestPlaceTileMessage(playerId, dieIndex, playerTileStorageIndex, targetFieldId));
         }
 
         public void RequestSellGoods(Guid playerId, int dieIndex, int goodsStorageIndex)
         {
-            Forward(playerId, () => GameLogicController.RequestSellGoods(game, playerId, this, dieIndex, goodsStorageIndex),
+            Forward(() => GameLogicController.RequestSellGoods(game, playerId, this, dieIndex, goodsStorageIndex),
                 new RequestSellGoodsMessage(playerId, dieIndex, goodsStorageIndex));
         }
 
         public void RequestBuyTile(Guid playerId, int tileId, int playerTileStorageIndex, int tileStorageIndex,
             int tileSlotIndex)
         {
-            Forward(playerId, () => GameLogicController.RequestBuyTile(game, playerId, this, tileId, playerTileStorageIndex, tileStorageIndex, tileSlotIndex),
+            Forward(() => GameLogicController.RequestBuyTile(game, playerId, this, tileId, playerTileStorageIndex, tileStorageIndex, tileSlotIndex),
                 new RequestBuyTileMessage(playerId, tileId, playerTileStorageIndex, tileStorageIndex, tileSlotIndex));
         }
 
         public void RequestTakeWorker(Guid playerId, int dieIndex)
         {
-            Forward(playerId, () => GameLogicController.RequestTakeWorker(game, playerId, this, dieIndex),
+            Forward(() => GameLogicController.RequestTakeWorker(game, playerId, this, dieIndex),
                 new RequestTakeWorkerMessage(playerId, dieIndex));
         }
 
         public void RequestCompleteInteger(Guid playerId, int integer)
         {
-            Forward(playerId, () => GameLogicController.RequestCompleteInteger(game, playerId, this, integer),
+            Forward(() => GameLogicController.RequestCompleteInteger(game, playerId, this, integer),
                 new RequestCompleteIntegerMessage(playerId, integer));
         }
     }
