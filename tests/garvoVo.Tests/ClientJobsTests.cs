@@ -169,6 +169,10 @@ namespace garvoVo.Tests
             Assert.Equal(2, player.Silverlings);
             Assert.Equal(-1, game.CentralDepot.TileIDs[0]);
             Assert.Throws<Exception>(() => GameLogicController.RequestBuyTile(game, player.Id, mm, game.CentralDepot.TileIDs[1], 2, -1, 1));
+
+            GameLogicController.RequestUndo(game, player.Id, mm);
+            Assert.Equal(tile, game.CentralDepot.TileIDs[0]);
+            Assert.Equal(4, player.Silverlings);
         }
 
         [Fact]
@@ -233,6 +237,12 @@ namespace garvoVo.Tests
             player.Dice[1] = 5;
 
             GameLogicController.RequestTakeWorker(game, player.Id, mm, 0);
+            int entries = game.UndoActionsBase.Count;
+            Assert.Throws<Exception>(() => GameLogicController.RequestTakeWorker(game, player.Id, mm, 0));
+            Assert.Throws<Exception>(() => GameLogicController.RequestTakeTile(game, player.Id, mm, 0, 0, game.TileDepots[0].TileIDs[0], 1, 0));
+            Assert.Throws<Exception>(() => GameLogicController.RequestPlaceTile(game, player.Id, mm, 0, 0, 17));
+            Assert.Throws<Exception>(() => GameLogicController.RequestSellGoods(game, player.Id, mm, 0, 0));
+            Assert.Equal(entries, game.UndoActionsBase.Count);
             GameLogicController.RequestPlaceTile(game, player.Id, mm, 1, 0, 17);
             Assert.Contains(player.Id, game.AwaitingEndTurnFromPlayers);
 

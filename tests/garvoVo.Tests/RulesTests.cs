@@ -294,6 +294,36 @@ namespace garvoVo.Tests
         }
 
         [Fact]
+        public void UndoOfADeclinedFreeChoice_ChangesNothing_AndARefusedReplyLeavesNoUndoEntry()
+        {
+            foreach (int building in new[] { 6, 7, 12 })
+            {
+                Game game = TestGames.Started(2);
+                Player player = TestGames.Awaited(game);
+                player.TileIDsStorage[2] = 22;
+                Place(game, player, building, 16);
+                int entries = game.UndoActionsBase.Count;
+                string before = JsonSerializer.Serialize(player) + JsonSerializer.Serialize(game.TileDepots);
+                if (building == 6)
+                {
+                    Assert.Throws<Exception>(() => GameLogicController.RequestCompleteInteger(game, player.Id, mm, Array.IndexOf(player.TradegoodsTypes, -1)));
+                    Assert.Equal(entries, game.UndoActionsBase.Count);
+                    GameLogicController.RequestCompleteInteger(game, player.Id, mm, -1);
+                }
+                else
+                {
+                    var refused = building == 7 ? new List<int> { 0, 22, 1, 1 } : new List<int> { 0, 31 };
+                    Assert.Throws<Exception>(() => GameLogicController.RequestCompleteIntegerList(game, player.Id, mm, refused));
+                    Assert.Equal(entries, game.UndoActionsBase.Count);
+                    GameLogicController.RequestCompleteIntegerList(game, player.Id, mm, new List<int> { -1 });
+                }
+
+                GameLogicController.RequestUndo(game, player.Id, mm);
+                Assert.Equal(before, JsonSerializer.Serialize(player) + JsonSerializer.Serialize(game.TileDepots));
+            }
+        }
+
+        [Fact]
         public void CastlePastureAndMine_GiveADielessAction_ScoreAnimals_AndPayEachPhase()
         {
             Game game = TestGames.Started(2);

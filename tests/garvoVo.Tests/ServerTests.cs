@@ -271,11 +271,11 @@ namespace garvoVo.Tests
             var first = (Statistics) backend.CreateEmptyStatistics();
             first.WonMatches = 600;
             first.MaxScore = 150;
-            var second = new Statistics { WonMatches = 400, MaxScore = 210, MaxTradeGoodsSold = 9, HighestELOScore = 1300 };
+            var second = new Statistics { WonMatches = 400, MaxScore = 210, MaxTradeGoodsSold = 9, HighestELOScore = 1300, CurrentELOScore = 1250 };
             var total = (Statistics) first.Combine(first, second);
             Assert.Equal(1000, total.WonMatches);
             Assert.Equal(210, total.MaxScore);
-            Assert.Equal(1300, total.CurrentELOScore);
+            Assert.Equal(1250, total.CurrentELOScore);
 
             ServerAchievementManagerBase achievements = backend.CreateServerAchievementsManager();
             Guid user = Guid.NewGuid(), winner = Guid.NewGuid();

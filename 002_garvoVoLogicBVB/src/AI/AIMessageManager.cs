@@ -105,7 +105,7 @@ namespace garvoVo.Logic.BVB.AI
         public void RequestCompleteIntegerList(Guid playerId, List<int> list)
         {
             if (Verbose)
-                Console.WriteLine("RequestCompleteIntegerList. playerId: {0} list: {1} ", playerId, list);
+                Console.WriteLine("RequestCompleteIntegerList. playerId: {0} list: {1} ", playerId, string.Join(", ", list));
             GameLogicController.RequestCompleteIntegerList(game, playerId, this, list);
         }
 
@@ -234,7 +234,7 @@ namespace garvoVo.Logic.BVB.AI
         public void InteractionTakeTileFreely(Guid playerId, List<FieldColor> allowedColors)
         {
             if (Verbose)
-                Console.WriteLine("InteractionTakeTileFreely. playerId: {0} allowedColors: {1} ", playerId, allowedColors);
+                Console.WriteLine("InteractionTakeTileFreely. playerId: {0} allowedColors: {1} ", playerId, string.Join(", ", allowedColors));
             Ai.DoTakeTileFreely(game, this, playerId, allowedColors);
         }
 
@@ -294,7 +294,7 @@ namespace garvoVo.Logic.BVB.AI
         public void DisplayDieResults(Guid playerId, List<int> ints)
         {
             if (Verbose)
-                Console.WriteLine("DisplayDieResults. playerId: {0} ints: {1} ", playerId, ints);
+                Console.WriteLine("DisplayDieResults. playerId: {0} ints: {1} ", playerId, string.Join(", ", ints));
         }
 
         public void DisplayEarnScore(Guid playerId, int score)
@@ -355,7 +355,7 @@ namespace garvoVo.Logic.BVB.AI
         public void DisplayPlayerOrderChanged(List<Guid> playerorder)
         {
             if (Verbose)
-                Console.WriteLine("DisplayPlayerOrderChanged. playerorder: {0} ", playerorder);
+                Console.WriteLine("DisplayPlayerOrderChanged. playerorder: {0} ", string.Join(", ", playerorder));
         }
 
         public void DisplayPlayerPayedSilverlings(Guid playerId, int amount)
@@ -380,7 +380,7 @@ namespace garvoVo.Logic.BVB.AI
         public void DisplayRegionCompleted(Guid playerId, List<int> tileIds, int regionId)
         {
             if (Verbose)
-                Console.WriteLine("DisplayRegionCompleted. playerId: {0} tileIds: {1} regionId: {2} ", playerId, tileIds, regionId);
+                Console.WriteLine("DisplayRegionCompleted. playerId: {0} tileIds: {1} regionId: {2} ", playerId, string.Join(", ", tileIds), regionId);
         }
 
         public void DisplayScoreAnimals(Guid playerId, AnimalType animalType, int regionId)
@@ -430,7 +430,7 @@ namespace garvoVo.Logic.BVB.AI
         public void DisplayTransferGoodsFromDepotToPlayer(Guid playerId, int depotIndex, List<int> ingnoredgoods)
         {
             if (Verbose)
-                Console.WriteLine("DisplayTransferGoodsFromDepotToPlayer. playerId: {0} depotIndex: {1} ingnoredgoods: {2} ", playerId, depotIndex, ingnoredgoods);
+                Console.WriteLine("DisplayTransferGoodsFromDepotToPlayer. playerId: {0} depotIndex: {1} ingnoredgoods: {2} ", playerId, depotIndex, string.Join(", ", ingnoredgoods));
         }
 
         /// <summary>
@@ -477,7 +477,7 @@ namespace garvoVo.Logic.BVB.AI
         public void DisplayVictory(List<Guid> scoreorder)
         {
             if (Verbose)
-                Console.WriteLine("DisplayVictory. scoreorder: {0} ", scoreorder);
+                Console.WriteLine("DisplayVictory. scoreorder: {0} ", string.Join(", ", scoreorder));
         }
 
         /// <summary>

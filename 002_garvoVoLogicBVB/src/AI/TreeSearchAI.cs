@@ -3482,7 +3482,7 @@ namespace garvoVo.Logic.BVB.AI
                             if (pair.Value.NumberCompleted == 0)
                             {
                                 ulong currOpen = game.Players[playerId].Map.ReachableFieldBB.bb;
-                                for (int i = 1; i < 7; i++)
+                                for (int i = 0; i < 6; i++)
                                 {
                                     if ((currOpen & pair.Value.LocationsBitBoard.bb) != 0)
                                     {
@@ -3827,7 +3827,7 @@ namespace garvoVo.Logic.BVB.AI
                     if (superDebug) aimm.PrintPlayerBoardAndStats(gameCopy, gameCopy.Players[gameCopy.CurrentPlayer]);
 
                     if (move.ActionIdentifier == "TakeWorker") // undo workerPenalty
-                        workerPenalty -= (thinkingPlayer == firstPlayer ? -200 : +200);
+                        workerPenalty -= (int)(thinkingPlayer == firstPlayer ? aiParameters[aiPersonality][(int)AI_PARAMETER.WORKER_PENALTY] : -aiParameters[aiPersonality][(int)AI_PARAMETER.WORKER_PENALTY]);
                     #endregion null window search
 
                     // A finished game and castle placement are scored directly and not searched

@@ -159,9 +159,6 @@ namespace garvoVo.Logic.BVB.Controller
             Player activeplayer, IBVBMessageManager messageManager)
         {
             BuyTileAction thisAction = (BuyTileAction) action;
-            // The action is pushed before validation. If a check throws, an entry for an
-            // unperformed action is still left on the undo stack.
-            game.UndoActionsBase.Add(thisAction);
 
             if (activeplayer.UsedSilverlings)
             {
@@ -186,6 +183,8 @@ namespace garvoVo.Logic.BVB.Controller
             {
                 throw new Exception("Tile doesn't contain the tile requested");
             }
+            // The action is pushed after validation, so a refused buy leaves no undo entry.
+            game.UndoActionsBase.Add(thisAction);
             activeplayer.Silverlings -= 2;
             activeplayer.UsedSilverlings = true;
             messageManager.DisplayPlayerPayedSilverlings(activeplayer.Id, 2);
@@ -455,7 +454,6 @@ namespace garvoVo.Logic.BVB.Controller
             Player activeplayer, IBVBMessageManager messageManager)
         {
             MapChoiceAndPlaceCastleAction thisAction = (MapChoiceAndPlaceCastleAction)action;
-            game.UndoActionsBase.Add(thisAction);
             if (!thisAction.SpecialMap
                 && game.SetupRule == Model.SetupRule.RandomSetMap)
             {
@@ -475,6 +473,7 @@ namespace garvoVo.Logic.BVB.Controller
             {
                 throw new Exception("Trying to place castle on a " + activeplayer.Map.Fields[thisAction.CastleFieldIndex].FieldColor + " field");
             }
+            game.UndoActionsBase.Add(thisAction);
 
             // Tile id 0 marks the starting castle. The cell is recorded in the field, in the
             // FilledFields bitboard and in its region's completed count, and these three must stay
@@ -894,12 +893,14 @@ namespace garvoVo.Logic.BVB.Controller
             Player activeplayer, IBVBMessageManager messageManager)
         {
             PlaceTileFreelyAction thisAction = (PlaceTileFreelyAction)action;
-            // Assumes a tile was placed. If the player skipped with storage index -1,
-            // TargetPosition and the storage slot are not valid here.
-            Tile removedTile = game.AllTiles[activeplayer.Map.Fields[thisAction.TargetPosition].TileId];
-            GameComponentController.UndoPlaceTile(thisAction.PlayerTileStorageIndex,thisAction.TargetPosition,
-                game,activeplayer,-1, messageManager);
-            activeplayer.TileIDsStorage[thisAction.PlayerTileStorageIndex] = removedTile.Id;
+            // A skip with storage index -1 placed no tile, so only the round is restored.
+            if (thisAction.PlayerTileStorageIndex != -1)
+            {
+                Tile removedTile = game.AllTiles[activeplayer.Map.Fields[thisAction.TargetPosition].TileId];
+                GameComponentController.UndoPlaceTile(thisAction.PlayerTileStorageIndex,thisAction.TargetPosition,
+                    game,activeplayer,-1, messageManager);
+                activeplayer.TileIDsStorage[thisAction.PlayerTileStorageIndex] = removedTile.Id;
+            }
             game.RoundDescription = new ActiveRoundDescription(thisAction.UndoRoundDescription);
 
             if (game.AwaitingEndTurnFromPlayers.Contains(activeplayer.Id))
@@ -952,7 +953,6 @@ namespace garvoVo.Logic.BVB.Controller
             Player activeplayer, IBVBMessageManager messageManager)
         {
             PlaceTileAction thisAction = (PlaceTileAction)action;
-            game.UndoActionsBase.Add(thisAction);
             if (activeplayer.TileIDsStorage[thisAction.PlayerTileStorageIndex] == -1)
             {
                 throw new Exception("No tile at storage location");
@@ -990,6 +990,7 @@ namespace garvoVo.Logic.BVB.Controller
                     messageManager.DisplayDieChanged(activeplayer.Id, thisAction.DieIndex, workersReq, targetField.DieNumber);
                 }
             }
+            game.UndoActionsBase.Add(thisAction);
 
             GameComponentController.PlaceTile(thisAction.PlayerTileStorageIndex, thisAction.TargetPosition,
                 game, activeplayer, thisAction.DieIndex, messageManager);
@@ -1027,7 +1028,6 @@ namespace garvoVo.Logic.BVB.Controller
         private static void CompletePlaceTileFreelyAction(Game game, Player activeplayer, IBVBMessageManager messageManager)
         {
             PlaceTileFreelyAction thisAction = (PlaceTileFreelyAction)game.RoundDescription.ActionToComplete;
-            game.UndoActionsBase.Add(thisAction);
             // The snapshot is taken before ActionToComplete is cleared, but ActionToComplete is
             // then also cleared on the copy.
             thisAction.UndoRoundDescription = new ActiveRoundDescription(game.RoundDescription);
@@ -1048,6 +1048,7 @@ namespace garvoVo.Logic.BVB.Controller
                     game, activeplayer, -1, messageManager);
                 activeplayer.TileIDsStorage[tileStorageIndex] = -1;
             }
+            game.UndoActionsBase.Add(thisAction);
             game.RoundDescription.ActionToComplete = null;
 
             if (game.RoundDescription.EnqueuedActions.Count == 0)
@@ -1338,7 +1339,6 @@ namespace garvoVo.Logic.BVB.Controller
         {
             SelectGoodsToIgnoreAction thisAction = (SelectGoodsToIgnoreAction)game.RoundDescription.ActionToComplete;
 
-            game.UndoActionsBase.Add(thisAction);
             List<int> intRep = game.RoundDescription.IntegerListReply;
             if (intRep.Count != thisAction.AmountToIgnore)
             {
@@ -1356,6 +1356,7 @@ namespace garvoVo.Logic.BVB.Controller
                     }
                 }
             }
+            game.UndoActionsBase.Add(thisAction);
 
             // Records how much of each taken type left the depot, so the undo can return it.
             thisAction.AmountTransferred = new int[6];
@@ -1458,33 +1459,37 @@ namespace garvoVo.Logic.BVB.Controller
             Player activeplayer, IBVBMessageManager messageManager)
         {
             SellGoodsFreelyAction thisAction = (SellGoodsFreelyAction) action;
-            int goodsType = thisAction.GoodType;
-            activeplayer.TradegoodsTypes[thisAction.GoodsStorageIndex] = thisAction.GoodType;
+            // A declined sale (storage index -1) sold nothing, so only the round is restored.
+            if (thisAction.GoodsStorageIndex != -1)
+            {
+                int goodsType = thisAction.GoodType;
+                activeplayer.TradegoodsTypes[thisAction.GoodsStorageIndex] = thisAction.GoodType;
 
-            // The base score is the amount sold times the player count. For example, 3 goods in a
-            // 4-player game give 12.
-            int scoreEarned = thisAction.AmountSold * game.Players.Count;
-            if (activeplayer.CollectedKnowledge.Contains(15) && activeplayer.SoldgoodsAmounts[goodsType] == thisAction.AmountSold)
-            {
-                scoreEarned += 3;
-            }
-            if (activeplayer.CollectedKnowledge.Contains(25))
-            {
-                scoreEarned += thisAction.AmountSold;
-            }
-            activeplayer.Score -= scoreEarned;
+                // The base score is the amount sold times the player count. For example, 3 goods
+                // in a 4-player game give 12.
+                int scoreEarned = thisAction.AmountSold * game.Players.Count;
+                if (activeplayer.CollectedKnowledge.Contains(15) && activeplayer.SoldgoodsAmounts[goodsType] == thisAction.AmountSold)
+                {
+                    scoreEarned += 3;
+                }
+                if (activeplayer.CollectedKnowledge.Contains(25))
+                {
+                    scoreEarned += thisAction.AmountSold;
+                }
+                activeplayer.Score -= scoreEarned;
 
-            activeplayer.SoldgoodsAmounts[goodsType] -= thisAction.AmountSold;
-            activeplayer.TradegoodsAmounts[thisAction.GoodsStorageIndex] = thisAction.AmountSold;
-            int silverEarned = 1;
-            if (activeplayer.CollectedKnowledge.Contains(3))
-            {
-                silverEarned = 2;
-            }
-            activeplayer.Silverlings -= silverEarned;
-            if (activeplayer.CollectedKnowledge.Contains(4))
-            {
-                activeplayer.Workers -= 1;
+                activeplayer.SoldgoodsAmounts[goodsType] -= thisAction.AmountSold;
+                activeplayer.TradegoodsAmounts[thisAction.GoodsStorageIndex] = thisAction.AmountSold;
+                int silverEarned = 1;
+                if (activeplayer.CollectedKnowledge.Contains(3))
+                {
+                    silverEarned = 2;
+                }
+                activeplayer.Silverlings -= silverEarned;
+                if (activeplayer.CollectedKnowledge.Contains(4))
+                {
+                    activeplayer.Workers -= 1;
+                }
             }
             game.RoundDescription = new ActiveRoundDescription(thisAction.UndoRoundDescription);
 
@@ -1566,7 +1571,6 @@ namespace garvoVo.Logic.BVB.Controller
             Player activeplayer, IBVBMessageManager messageManager)
         {
             SellGoodsAction thisAction = (SellGoodsAction)action;
-            game.UndoActionsBase.Add(thisAction);
             if (activeplayer.TradegoodsTypes[thisAction.GoodsStorageIndex] == -1)
             {
                 throw new Exception("No goods in the designated storage!");
@@ -1598,6 +1602,7 @@ namespace garvoVo.Logic.BVB.Controller
                     messageManager.DisplayDieChanged(activeplayer.Id, thisAction.DieIndex, workersReq, goodsType);
                 }
             }
+            game.UndoActionsBase.Add(thisAction);
             messageManager.DisplaySellGoods(activeplayer.Id, thisAction.GoodsStorageIndex, thisAction.DieIndex);
             // Type and amount are recorded before the slot is cleared, because the undo needs
             // both.
@@ -1666,7 +1671,6 @@ namespace garvoVo.Logic.BVB.Controller
         {
             SellGoodsFreelyAction thisAction = (SellGoodsFreelyAction)game.RoundDescription.ActionToComplete;
 
-            game.UndoActionsBase.Add(thisAction);
             int intRep = game.RoundDescription.IntegerReply;
             thisAction.GoodsStorageIndex = intRep;
             if (intRep != -1)
@@ -1711,6 +1715,7 @@ namespace garvoVo.Logic.BVB.Controller
                     messageManager.DisplayPlayerEarnedWorkers(activeplayer.Id, 1);
                 }
             }
+            game.UndoActionsBase.Add(thisAction);
             thisAction.UndoRoundDescription = new ActiveRoundDescription(game.RoundDescription);
             thisAction.UndoRoundDescription.ActionToComplete = null;
             game.RoundDescription.ActionToComplete = null;
@@ -1874,7 +1879,6 @@ namespace garvoVo.Logic.BVB.Controller
         private static void CompleteTakeGoodsAction(Game game, Player activeplayer, IBVBMessageManager messageManager)
         {
             TakeGoodsAction thisAction = (TakeGoodsAction)game.RoundDescription.ActionToComplete;
-            game.UndoActionsBase.Add(thisAction);
             thisAction.undoRoundDescription = new ActiveRoundDescription(game.RoundDescription);
             thisAction.undoRoundDescription.ActionToComplete = null;
 
@@ -1897,6 +1901,7 @@ namespace garvoVo.Logic.BVB.Controller
                     throw new Exception("Depot too far from the previous one");
                 }
             }
+            game.UndoActionsBase.Add(thisAction);
             
             // Counts only the types the player does not already store. A type that is already
             // stored merges into its slot without needing a new one.
@@ -2042,9 +2047,13 @@ namespace garvoVo.Logic.BVB.Controller
             Player activeplayer, IBVBMessageManager messageManager)
         {
             TakeTileFreelyAction thisAction = (TakeTileFreelyAction)action;
-            TileDepot chosenTileDepo = game.TileDepots[thisAction.TileDepotIndex];
-            GameComponentController.UndoTransferTileFromDepotToPlayer(game, thisAction.TileDepotIndex
-                , thisAction.TileSlotIndex, activeplayer, thisAction.PriorStorageContent, thisAction.PlayerTileStorageIndex);
+            // A declined take (depot -1) moved no tile.
+            if (thisAction.TileDepotIndex != -1)
+            {
+                TileDepot chosenTileDepo = game.TileDepots[thisAction.TileDepotIndex];
+                GameComponentController.UndoTransferTileFromDepotToPlayer(game, thisAction.TileDepotIndex
+                    , thisAction.TileSlotIndex, activeplayer, thisAction.PriorStorageContent, thisAction.PlayerTileStorageIndex);
+            }
             game.RoundDescription = new ActiveRoundDescription(thisAction.PriorRoundDescription);
             if (game.AwaitingEndTurnFromPlayers.Contains(activeplayer.Id))
             {
@@ -2092,7 +2101,6 @@ namespace garvoVo.Logic.BVB.Controller
             Player activeplayer, IBVBMessageManager messageManager)
         {
             TakeTileAction thisAction = (TakeTileAction)action;
-            game.UndoActionsBase.Add(thisAction);
             if (!(game.TileDepots[thisAction.TileDepotIndex].TileIDs.Contains(thisAction.TileId)))
             {
                 throw new Exception("Tile doesn't contain the tile requested");
@@ -2123,6 +2131,7 @@ namespace garvoVo.Logic.BVB.Controller
                     messageManager.DisplayDieChanged(activeplayer.Id, thisAction.DieIndex, workersReq, thisAction.TileDepotIndex);
                 }
             }
+            game.UndoActionsBase.Add(thisAction);
             thisAction.PriorStorageContent = activeplayer.TileIDsStorage[thisAction.PlayerTileStorageIndex];
             thisAction.PriorRoundDescription = new ActiveRoundDescription(game.RoundDescription);
             thisAction.PriorRoundDescription.ActionToComplete = null;
@@ -2157,7 +2166,6 @@ namespace garvoVo.Logic.BVB.Controller
         private static void CompleteTakeTileFreelyAction(Game game, Player activeplayer, IBVBMessageManager messageManager)
         {
             TakeTileFreelyAction thisAction = (TakeTileFreelyAction)game.RoundDescription.ActionToComplete;
-            game.UndoActionsBase.Add(thisAction);
             int tileDepotIndex = game.RoundDescription.IntegerListReply[0];
             thisAction.TileDepotIndex = tileDepotIndex;
             if (tileDepotIndex != -1)
@@ -2181,6 +2189,7 @@ namespace garvoVo.Logic.BVB.Controller
                 GameComponentController.TransferTileFromDepotToPlayer(game, tileDepotIndex,
                     tileSlotIndex, activeplayer, tileIndex, storageIndex, messageManager);
             }
+            game.UndoActionsBase.Add(thisAction);
             thisAction.PriorRoundDescription = new ActiveRoundDescription(game.RoundDescription);
             thisAction.PriorRoundDescription.ActionToComplete = null;
 
@@ -2247,7 +2256,6 @@ namespace garvoVo.Logic.BVB.Controller
             Player activeplayer, IBVBMessageManager messageManager)
         {
             TakeWorkerAction thisAction = (TakeWorkerAction)action;
-            game.UndoActionsBase.Add(thisAction);
 
             if (thisAction.DieIndex == -1 && game.RoundDescription.ActionToComplete != null && game.RoundDescription.ActionToComplete.Type != ActionType.Castle)
             {
@@ -2257,6 +2265,7 @@ namespace garvoVo.Logic.BVB.Controller
             {
                 throw new Exception("Dice is not available!");
             }
+            game.UndoActionsBase.Add(thisAction);
             messageManager.DisplayTakeWorker(activeplayer.Id, thisAction.DieIndex);
 
             int workersWon = 2;

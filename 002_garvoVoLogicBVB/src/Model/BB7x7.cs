@@ -176,10 +176,10 @@ namespace garvoVo.Logic.BVB.Model
         public static readonly ulong ALL_MASK = 532060279132047uL;
 
         // North East corner
-        public static readonly ulong NE_CORNER = 33123995746304uL;
+        public static readonly ulong NE_CORNER = 529981918674944uL;
 
         // East corner
-        public static readonly ulong E_CORNER = 17730833483784uL;
+        public static readonly ulong E_CORNER = 283691314579464uL;
 
         // South cast corner
         public static readonly ulong SE_CORNER = 134744079uL;

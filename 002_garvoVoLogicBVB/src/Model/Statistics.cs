@@ -59,7 +59,7 @@ namespace garvoVo.Logic.BVB.Model
             var secondOldbie = (Statistics) second;
             var newStat = new Statistics()
                 {
-                    CurrentELOScore = secondOldbie.HighestELOScore,
+                    CurrentELOScore = secondOldbie.CurrentELOScore,
                     HighestELOScore = firstOldbie.HighestELOScore > secondOldbie.HighestELOScore ? firstOldbie.HighestELOScore : secondOldbie.HighestELOScore,
                     LostMatches = firstOldbie.LostMatches + secondOldbie.LostMatches,
                     PlayedMatches = firstOldbie.PlayedMatches + secondOldbie.PlayedMatches,
