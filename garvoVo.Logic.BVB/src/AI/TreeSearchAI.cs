@@ -777,12 +777,12 @@ namespace garvoVo.Logic.BVB.AI
 
             int fullWatersCount = BB7x7.bitcount(player.Map.FieldColorBitBoards[1] & player.Map.FilledFields);
             int biggestUnfilledCity = 0;
-            bool hasDuplicateKnowledge = player.CollectedKnowledge.Contains(1);
+            bool hasDuplicateKnowledge = player.CollectedKnowledge.Contains(Knowledge.CanPlaceSameBuidlingsNextToEachOther);
             for (int i = 0; i < 3; i++)
             {
                 if (player.TileIDsStorage[i] >= 0)
                 {
-                    if (game.AllTiles[player.TileIDsStorage[i]].KnowledgeType == 1)
+                    if (game.AllTiles[player.TileIDsStorage[i]].KnowledgeType == Knowledge.CanPlaceSameBuidlingsNextToEachOther)
                         hasDuplicateKnowledge = true;
                 }
             }
@@ -1288,7 +1288,7 @@ namespace garvoVo.Logic.BVB.AI
             int fullWatersCount = BB7x7.bitcount(player.Map.FieldColorBitBoards[1] & player.Map.FilledFields);
             int numPlayers = game.PlayerGuidsSorted.Count;
             int biggestUnfilledCity = 0;
-            bool hasDuplicateKnowledge = player.CollectedKnowledge.Contains(1);
+            bool hasDuplicateKnowledge = player.CollectedKnowledge.Contains(Knowledge.CanPlaceSameBuidlingsNextToEachOther);
 
             double[] targetEase = new double[6];
 
@@ -2509,7 +2509,7 @@ namespace garvoVo.Logic.BVB.AI
 
             // Knowledge 24 pays only for a new animal type, so 400 is added when this type is
             // absent from open pastures.
-            if (!anyPresent && player.CollectedKnowledge.Contains(24))
+            if (!anyPresent && player.CollectedKnowledge.Contains(ANIMALKNOW))
             {//Are the 4 points for region color collected by knowledge?
                 extraValue += 4 * 100;
             }
@@ -3129,8 +3129,8 @@ namespace garvoVo.Logic.BVB.AI
 
             // The principal-variation table has 32768 slots, indexed by key modulo 32768. A lock
             // equal to the full key guards against collisions.
-            if (hash.PV_lock[gameCopy.GetZobrist().zobristKey % 32768] == gameCopy.GetZobrist().zobristKey)//key does not need to include depth left for the potentially suggested move
-                sortPVMove = gameCopy.GetZobrist().CodeToAction(gameCopy, hash.PV_move[gameCopy.GetZobrist().zobristKey % 32768]);
+            if (hash.PV_lock[gameCopy.GetZobrist().zobristKey % Hash.PV_size] == gameCopy.GetZobrist().zobristKey)//key does not need to include depth left for the potentially suggested move
+                sortPVMove = gameCopy.GetZobrist().CodeToAction(gameCopy, hash.PV_move[gameCopy.GetZobrist().zobristKey % Hash.PV_size]);
 
             List<AIActionHolder> moveList = BaseBVBAI.GetAppropriateActions(playerId, gameCopy, stage, depotIndex, amountToIgnore,
                 optionalBoardId, allowedColors, limited, dieAmount, limiter);
@@ -3266,9 +3266,9 @@ namespace garvoVo.Logic.BVB.AI
                 timeEnd = timeStart.AddSeconds(secondsThinkingTime);
                 thresholdTime = timeStart.AddSeconds(secondsThinkingTime * thresholdFraction);
 
-                // Index 38 is MINE_PHASE_A + 4, the mine weight used when CurrentPhaseIndex is 4.
-                // It is forced to 100 before every search, overriding the loaded table.
-                aiParameters[aiPersonality][38] = 100;
+                // The mine weight used when CurrentPhaseIndex is 4 is forced to 100 before every
+                // search, overriding the loaded table.
+                aiParameters[aiPersonality][(int)AI_PARAMETER.MINE_PHASE_A + 4] = 100;
 
                 int guess = 0;
                 if (game.CurrentPhaseIndex >= 0)
@@ -3520,12 +3520,13 @@ namespace garvoVo.Logic.BVB.AI
             else
             {//call has come from an AI Action
                 #region hash table starup
-                // The hash probe answers 2 for a stored lower bound, 1 for an upper bound and 3
-                // for an exact score. Any other answer falls through to a normal search.
+                // The hash probe answers HASH_BETA for a stored lower bound, HASH_ALPHA for an
+                // upper bound and HASH_EXACT for an exact score. Any other answer falls through to
+                // a normal search.
                 ushort ret = hash.probe(gameCopy.GetZobrist().zobristKey, depthLeft);
                 switch (ret)
                 {
-                    case 2:
+                    case Hash.HASH_BETA:
                         {
                             short mem_value = hash.value[gameCopy.GetZobrist().zobristKey % (uint)hash.size];
                             // Stored values are from the side to move, so they are negated when
@@ -3540,7 +3541,7 @@ namespace garvoVo.Logic.BVB.AI
                             }
                             break;
                         }
-                    case 1:
+                    case Hash.HASH_ALPHA:
                         {
                             short mem_value = hash.value[gameCopy.GetZobrist().zobristKey % (uint)hash.size];
                             if (thinkingPlayer != gameCopy.CurrentPlayer) mem_value *= -1;
@@ -3553,7 +3554,7 @@ namespace garvoVo.Logic.BVB.AI
                             }
                             break;
                         }
-                    case 3:
+                    case Hash.HASH_EXACT:
                         {
                             short mem_value = hash.value[gameCopy.GetZobrist().zobristKey % (uint)hash.size];
                             if (thinkingPlayer != gameCopy.CurrentPlayer) mem_value *= -1;
@@ -3640,8 +3641,9 @@ namespace garvoVo.Logic.BVB.AI
         /// <param name="stage"></param>
         private void SearchThroughMoves(List<AIActionHolder> moveList, List<double> sortList, STAGE stage)
         {
-            // record_type starts as 1, an upper bound, and becomes 3 once a move raises alpha.
-            ushort record_type = 1;
+            // record_type starts as HASH_ALPHA, an upper bound, and becomes HASH_EXACT once a move
+            // raises alpha.
+            ushort record_type = Hash.HASH_ALPHA;
             killerMove[0, 0] = new AIActionHolder();
             killerMove[1, 0] = new AIActionHolder();
             // Killer counts for the next depth are cleared, so counts from an earlier branch do
@@ -3769,7 +3771,7 @@ namespace garvoVo.Logic.BVB.AI
                 {
                     if (thinkingPlayer == firstPlayer)
                     {
-                        thinkingPlayerScore = -30000;
+                        thinkingPlayerScore = -WIN;
                     }
                     else
                     {
@@ -4042,15 +4044,15 @@ namespace garvoVo.Logic.BVB.AI
                 }
 
                 // Beta cutoff: the move is remembered as a killer and stored as a lower bound
-                // (type 2). The window is flipped back before returning so the caller sees its own
-                // frame.
+                // (HASH_BETA). The window is flipped back before returning so the caller sees its
+                // own frame.
                 if (thinkingPlayerScore >= beta && !timeDone)
                 {
                     updateKillers(moveList[i]);
                     thinkingPlayerScore = beta;
 
                     if (superDebug) Console.WriteLine("beta cutoff");
-                    hash.record(gameCopy.GetZobrist().zobristKey, gameCopy.GetZobrist().ActionToCode(gameCopy, moveList[i]), (ushort)depthLeft, (ushort)(2), (short)thinkingPlayerScore);
+                    hash.record(gameCopy.GetZobrist().zobristKey, gameCopy.GetZobrist().ActionToCode(gameCopy, moveList[i]), (ushort)depthLeft, Hash.HASH_BETA, (short)thinkingPlayerScore);
 
                     if (thinkingPlayer != firstPlayer)
                         switchAlphaBeta();
@@ -4059,22 +4061,22 @@ namespace garvoVo.Logic.BVB.AI
                 }
 
                 // A move that raises alpha becomes part of the principal variation at this depth.
-                // The node's hash record becomes exact (type 3), and later moves are searched with
-                // the full window.
+                // The node's hash record becomes exact (HASH_EXACT), and later moves are searched
+                // with the full window.
                 if (thinkingPlayerScore > alpha && !timeDone)
                 {
                     bestMoveChain[currDepth] = move;
                     alpha = thinkingPlayerScore;
                     isPVS = true;
 
-                    record_type = 3;
+                    record_type = Hash.HASH_EXACT;
                     // The stored entry is replaced only deeper than one ply and after the first
                     // move, because the first move is already recorded by the node record at the
                     // end.
                     if (depthLeft > 1 && i > 0)
                     {//unnecessary at a leaf, and in PVS search only do it for nodes sent in for fail low test
                         hash.delete_entry(gameCopy.GetZobrist().zobristKey);
-                        hash.record(gameCopy.GetZobrist().zobristKey, gameCopy.GetZobrist().ActionToCode(gameCopy, moveList[i]), (ushort)depthLeft, (ushort)(2), (short)thinkingPlayerScore);
+                        hash.record(gameCopy.GetZobrist().zobristKey, gameCopy.GetZobrist().ActionToCode(gameCopy, moveList[i]), (ushort)depthLeft, Hash.HASH_BETA, (short)thinkingPlayerScore);
                     }
                 }
 

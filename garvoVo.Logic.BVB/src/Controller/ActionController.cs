@@ -172,11 +172,11 @@ namespace garvoVo.Logic.BVB.Controller
             // A TileDepotIndex of -1 means the central depot. Any other index needs knowledge 6.
             if (thisAction.TileDepotIndex != -1)
             {
-                if (!activeplayer.CollectedKnowledge.Contains(6))
+                if (!activeplayer.CollectedKnowledge.Contains(Knowledge.AccessCastleDepot))
                 {
                     throw new Exception("Can't buy from any other piles than the center one without the proper knowledge");
                 }
-                messageManager.DisplayUseKnowledge(activeplayer.Id, 6);
+                messageManager.DisplayUseKnowledge(activeplayer.Id, Knowledge.AccessCastleDepot);
                 targetDepot = game.TileDepots[thisAction.TileDepotIndex];
             }
             if (!targetDepot.TileIDs.Contains(thisAction.TileId))

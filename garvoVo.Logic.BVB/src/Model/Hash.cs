@@ -79,8 +79,7 @@ namespace garvoVo.Logic.BVB.Model
         public void record(ulong key, uint suggestion, ushort depth, ushort flag,
                            short score)
 		{
-            // Move code 7 matches Zobrist.RESIGN.
-            if (suggestion == 7) //resignation should never be in the hash
+            if (suggestion == Zobrist.RESIGN) //resignation should never be in the hash
 			    return;
            
 			ulong temp = key % size;

@@ -240,7 +240,7 @@ namespace garvoVo.Logic.BVB.Model
 						if (field.FieldColor == tile.Color)
 						{
 							//Check City
-							if (field.FieldColor == FieldColor.City && !CollectedKnowledge.Contains(1))
+							if (field.FieldColor == FieldColor.City && !CollectedKnowledge.Contains(Knowledge.CanPlaceSameBuidlingsNextToEachOther))
 							{
 								Region region = Map.Regions[field.RegionId];
 
