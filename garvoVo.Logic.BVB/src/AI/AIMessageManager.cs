@@ -54,8 +54,8 @@ namespace garvoVo.Logic.BVB.AI
             if (game.RoundDescription.EnqueuedActions.Count == 0)
             {
                 game.RoundDescription.EnqueuedActions.Add(new ContinueAction());
-                // CurrentPlayer is used as an index into Players, so it must lie within
-                // 0..Players.Count-1. The game property must be set before this call.
+                // CurrentPlayer is looked up in Players, so it must be the id of a player. The
+                // game property must be set before this call.
                 ActionController.DoFollowupAction(new ContinueAction(), game, game.Players[game.CurrentPlayer], this);
             }
             else
@@ -427,10 +427,10 @@ namespace garvoVo.Logic.BVB.AI
         }
 
 
-        public void DisplayTransferGoodsFromDepotToPlayer(Guid playerId, int depotIndex, List<int> ingnoredgoods)
+        public void DisplayTransferGoodsFromDepotToPlayer(Guid playerId, int depotIndex, List<int> addedGoods)
         {
             if (Verbose)
-                Console.WriteLine("DisplayTransferGoodsFromDepotToPlayer. playerId: {0} depotIndex: {1} ingnoredgoods: {2} ", playerId, depotIndex, string.Join(", ", ingnoredgoods));
+                Console.WriteLine("DisplayTransferGoodsFromDepotToPlayer. playerId: {0} depotIndex: {1} addedGoods: {2} ", playerId, depotIndex, string.Join(", ", addedGoods));
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace garvoVo.Logic.BVB.AI
         /// Added once per worker a move consumes, so a take costing 2 workers scores 300 + 2 *
         /// -1000 = -1700.
         /// </summary>
-        private static readonly int SORT_USE_WOKER = -1000;
+        private static readonly int SORT_USE_WORKER = -1000;
         /// <summary>
         /// Added when no storage slot is free and the move overwrites an occupied slot, pushing
         /// such moves below every move that needs no replacement.
@@ -152,17 +152,17 @@ namespace garvoVo.Logic.BVB.AI
                             {
                                 var region = player.Map.Regions[field.RegionId];
                                 var btype = tile.BuildingType;
-                                var same = true;
+                                var noSameBuilding = true;
                                 foreach (int id in region.FieldIds)
                                 {
                                     if (player.Map.Fields[id].TileId != -1
                                         && game.AllTiles[player.Map.Fields[id].TileId].BuildingType == btype)
                                     { 
-                                        same = false;
+                                        noSameBuilding = false;
                                         break;
                                     }
                                 }
-                                if (!same) continue;
+                                if (!noSameBuilding) continue;
                             }
                             allactions.Add(new AIActionHolder { ActionIdentifier = "RequestCompleteIntegerList", Arguments = new object[] { new List<int> { i, field.Id } } });
                         }
@@ -202,18 +202,18 @@ namespace garvoVo.Logic.BVB.AI
         /// </summary>
         private static void GetBuyActions(Game game, Player player, List<AIActionHolder> allactions)
         {
-            int freesotragespot = -1;
+            int freestoragespot = -1;
             for (int i = 0; i < 3; i++)
             {
                 if (player.TileIDsStorage[i] == -1)
                 {
-                    freesotragespot = i;
+                    freestoragespot = i;
                     break;
                 }
             }
             // With all three storage slots full, buying is still offered from phase index 4 on,
             // but only as replacement moves over each slot.
-            if (freesotragespot == -1 && game.CurrentPhaseIndex < 4) return;
+            if (freestoragespot == -1 && game.CurrentPhaseIndex < 4) return;
             int numplayers = game.PlayerGuidsSorted.Count;
             if (!player.UsedSilverlings && player.Silverlings >= 2)
             {
@@ -221,11 +221,11 @@ namespace garvoVo.Logic.BVB.AI
                 {
                     if (game.CentralDepot.TileIDs[d] != -1)
                     {
-                        if (freesotragespot >= 0)
+                        if (freestoragespot >= 0)
                         {
                             // Arguments are tile id, storage slot, source depot (-1 for the
                             // central depot) and position within that depot.
-                            allactions.Add(new AIActionHolder { ActionIdentifier = "BuyTile", Arguments = new object[] { game.CentralDepot.TileIDs[d], freesotragespot, -1, d}, Value = SORT_TAKE });
+                            allactions.Add(new AIActionHolder { ActionIdentifier = "BuyTile", Arguments = new object[] { game.CentralDepot.TileIDs[d], freestoragespot, -1, d}, Value = SORT_TAKE });
                         }
                         else
                         {
@@ -243,9 +243,9 @@ namespace garvoVo.Logic.BVB.AI
                         {
                             if (game.TileDepots[dd].TileIDs[p] != -1)
                             {
-                                if (freesotragespot >= 0)
+                                if (freestoragespot >= 0)
                                 {
-                                    allactions.Add(new AIActionHolder { ActionIdentifier = "BuyTile", Arguments = new object[] { game.TileDepots[dd].TileIDs[p], freesotragespot, dd, p }, Value = SORT_TAKE });
+                                    allactions.Add(new AIActionHolder { ActionIdentifier = "BuyTile", Arguments = new object[] { game.TileDepots[dd].TileIDs[p], freestoragespot, dd, p }, Value = SORT_TAKE });
                                 }
                                 else
                                 {
@@ -282,12 +282,12 @@ namespace garvoVo.Logic.BVB.AI
             var numplayers = game.PlayerGuidsSorted.Count;
             var allactions = new List<AIActionHolder>();
             var player = game.Players[playerId];
-            int freesotragespot = -1;
+            int freestoragespot = -1;
             for (int i = 0; i < 3; i++)
             {
                 if (player.TileIDsStorage[i] == -1)
                 {
-                    freesotragespot = i;
+                    freestoragespot = i;
                     break;
                 }
             }
@@ -297,12 +297,12 @@ namespace garvoVo.Logic.BVB.AI
                 {
                     if (game.TileDepots[d].TileIDs[p] != -1 && allowedColors.Contains(game.AllTiles[game.TileDepots[d].TileIDs[p]].Color))
                     {
-                        if (freesotragespot >= 0)
+                        if (freestoragespot >= 0)
                         {
                             allactions.Add(new AIActionHolder
                             {
                                 ActionIdentifier = "RequestCompleteIntegerList",
-                                Arguments = new object[] { new List<int> { d, game.TileDepots[d].TileIDs[p], freesotragespot, p } }
+                                Arguments = new object[] { new List<int> { d, game.TileDepots[d].TileIDs[p], freestoragespot, p } }
                             });
                         }
                         else
@@ -379,12 +379,12 @@ namespace garvoVo.Logic.BVB.AI
                         {
                             if (freestoragespot >= 0)
                             {
-                                allactions.Add(new AIActionHolder { ActionIdentifier = "RequestTakeTile", Arguments = new object[] { dieIndex, j, game.TileDepots[j].TileIDs[k], freestoragespot, k }, Value = SORT_TAKE + (workers * SORT_USE_WOKER) });
+                                allactions.Add(new AIActionHolder { ActionIdentifier = "RequestTakeTile", Arguments = new object[] { dieIndex, j, game.TileDepots[j].TileIDs[k], freestoragespot, k }, Value = SORT_TAKE + (workers * SORT_USE_WORKER) });
                             }
                             else
                             {
                                 for (int pl = 0; pl < 3; pl++)
-                                    allactions.Add(new AIActionHolder { ActionIdentifier = "RequestTakeTile", Arguments = new object[] { dieIndex, j, game.TileDepots[j].TileIDs[k], pl, k }, Value = SORT_TAKE + SORT_REPLACE_TILE + (workers * SORT_USE_WOKER) });
+                                    allactions.Add(new AIActionHolder { ActionIdentifier = "RequestTakeTile", Arguments = new object[] { dieIndex, j, game.TileDepots[j].TileIDs[k], pl, k }, Value = SORT_TAKE + SORT_REPLACE_TILE + (workers * SORT_USE_WORKER) });
                             }
                         }
                     }
@@ -412,23 +412,23 @@ namespace garvoVo.Logic.BVB.AI
                             {
                                 var region = player.Map.Regions[field.RegionId];
                                 var btype = tile.BuildingType;
-                                var same = true;
+                                var noSameBuilding = true;
                                 foreach (int id in region.FieldIds)
                                 {
                                     if (player.Map.Fields[id].TileId != -1
                                         && game.AllTiles[player.Map.Fields[id].TileId].BuildingType == btype)
                                     {
-                                        same = false;
+                                        noSameBuilding = false;
                                         break;
                                     }
                                 }
-                                if (!same) continue;
+                                if (!noSameBuilding) continue;
                             }
                             int workers = 0;
                             if (die >= 0) workers = GameComponentController.GetPlaceWorkerTileReq(die, field.DieNumber, field.FieldColor, player, null);
                             if (die < 0 || player.Workers >= workers)
                             {
-                                allactions.Add(new AIActionHolder { ActionIdentifier = "RequestPlaceTile", Arguments = new object[] { dieIndex, i, field.Id }, Value = SORT_PLACE + (workers * SORT_USE_WOKER) });
+                                allactions.Add(new AIActionHolder { ActionIdentifier = "RequestPlaceTile", Arguments = new object[] { dieIndex, i, field.Id }, Value = SORT_PLACE + (workers * SORT_USE_WORKER) });
                             }
                         }
                     }
@@ -516,19 +516,19 @@ namespace garvoVo.Logic.BVB.AI
             for (int j = 0; j < amountToIgnore; j++)
             { 
                 // Start value 100 assumes no depot count reaches 100.
-                var maxamount = 100;
-                var maxgood = -1;
+                var minamount = 100;
+                var mingood = -1;
                 for (int k = 0; k < allowedTypes.Count; k++)
                 { 
-                    if (game.GoodsDepots[depotIndex, allowedTypes[k]] < maxamount)
+                    if (game.GoodsDepots[depotIndex, allowedTypes[k]] < minamount)
                     {
-                        maxamount = game.GoodsDepots[depotIndex, allowedTypes[k]];
-                        maxgood = allowedTypes[k];
+                        minamount = game.GoodsDepots[depotIndex, allowedTypes[k]];
+                        mingood = allowedTypes[k];
                     }
                 }
                 // If amountToIgnore exceeds the candidates, -1 is added for each missing pick.
-                ignorearray.Add(maxgood);
-                allowedTypes.Remove(maxgood);
+                ignorearray.Add(mingood);
+                allowedTypes.Remove(mingood);
             }
             allactions.Add(new AIActionHolder
             {

@@ -972,17 +972,17 @@ namespace garvoVo.Logic.BVB.AI
                             sizeCount[i] += region.RegionSize - region.NumberCompleted;
                         else
                         {
-                            bool buildingAlreadyPlaced = true;
+                            bool buildingAbsent = true;
                             foreach (int fieldId in region.FieldIds)
                             {
                                 if (player.Map.Fields[fieldId].TileId > -1
                                     && (int)game.AllTiles[player.Map.Fields[fieldId].TileId].BuildingType == i)
                                 {
-                                    buildingAlreadyPlaced = false;
+                                    buildingAbsent = false;
                                     break;
                                 }
                             }
-                            if (buildingAlreadyPlaced) sizeCount[i]++;
+                            if (buildingAbsent) sizeCount[i]++;
                         }
             }
 
@@ -1214,12 +1214,12 @@ namespace garvoVo.Logic.BVB.AI
             }
             for (int i = 0; i < 3; i++)
             {
-                int goodType = player.TradegoodsAmounts[i];
-                if (goodType > 0)
+                int goodsAmount = player.TradegoodsAmounts[i];
+                if (goodsAmount > 0)
                 {
                     // Each good is worth at least 100 each, growing with sqrt(turnsLeft) and the
                     // player count.
-                    score += goodType * Math.Max(100, sqrtTurns * numPlayers * (goodType == 1 ? aiParameters[aiPersonality][(int)AI_PARAMETER.ONE_GOOD_BASE] : aiParameters[aiPersonality][(int)AI_PARAMETER.GOODS_BASE]));
+                    score += goodsAmount * Math.Max(100, sqrtTurns * numPlayers * (goodsAmount == 1 ? aiParameters[aiPersonality][(int)AI_PARAMETER.ONE_GOOD_BASE] : aiParameters[aiPersonality][(int)AI_PARAMETER.GOODS_BASE]));
                     score += goodsRecentProgress[player.TradegoodsTypes[i]];
                 }
                 else
@@ -1380,17 +1380,17 @@ namespace garvoVo.Logic.BVB.AI
                             sizeCount[i] += region.RegionSize - region.NumberCompleted;
                         else
                         {
-                            bool buildingAlreadyPlaced = true;
+                            bool buildingAbsent = true;
                             foreach (int fieldId in region.FieldIds)
                             {
                                 if (player.Map.Fields[fieldId].TileId > -1
                                     && (int)game.AllTiles[player.Map.Fields[fieldId].TileId].BuildingType == i)
                                 {
-                                    buildingAlreadyPlaced = false;
+                                    buildingAbsent = false;
                                     break;
                                 }
                             }
-                            if (buildingAlreadyPlaced) sizeCount[i]++;
+                            if (buildingAbsent) sizeCount[i]++;
                         }
             }
 
@@ -1519,22 +1519,22 @@ namespace garvoVo.Logic.BVB.AI
 
             // Goods use the flat 100-per-good floor, placed in the last slot, when sqrtTurns *
             // numPlayers * ONE_GOOD_BASE is below 100; otherwise the weighted feature is used.
-            foreach (int goodType in player.TradegoodsAmounts)
+            foreach (int goodsAmount in player.TradegoodsAmounts)
             {
-                double test = sqrtTurns * numPlayers * aiParameters[aiPersonality][(int)AI_PARAMETER.ONE_GOOD_BASE];
-                if (goodType == 1)
+                double weightedGoodsValue = sqrtTurns * numPlayers * aiParameters[aiPersonality][(int)AI_PARAMETER.ONE_GOOD_BASE];
+                if (goodsAmount == 1)
                 {
-                    if (test < 100)
+                    if (weightedGoodsValue < 100)
                         parameters[(int)AI_PARAMETER.NUM_AI_PARAMETERS]++;
                     else
-                        parameters[(int)AI_PARAMETER.ONE_GOOD_BASE] += sqrtTurns * numPlayers * goodType;
+                        parameters[(int)AI_PARAMETER.ONE_GOOD_BASE] += sqrtTurns * numPlayers * goodsAmount;
                 }
-                else if (goodType > 1)
+                else if (goodsAmount > 1)
                 {
-                    if (test < 100)
-                        parameters[(int)AI_PARAMETER.NUM_AI_PARAMETERS] += goodType;
+                    if (weightedGoodsValue < 100)
+                        parameters[(int)AI_PARAMETER.NUM_AI_PARAMETERS] += goodsAmount;
                     else
-                        parameters[(int)AI_PARAMETER.GOODS_BASE] += sqrtTurns * (numPlayers) * goodType;
+                        parameters[(int)AI_PARAMETER.GOODS_BASE] += sqrtTurns * (numPlayers) * goodsAmount;
                 }
             }
 
@@ -3090,16 +3090,16 @@ namespace garvoVo.Logic.BVB.AI
 
                 for (int i = h; i < n; ++i)
                 {
-                    AIActionHolder tmp1 = moveList[i];
-                    double tmp2 = sortList[i];
+                    AIActionHolder move = moveList[i];
+                    double sortValue = sortList[i];
                     int j = i;
-                    for (; j >= h && sortList[j - h] < tmp2; j -= h)
+                    for (; j >= h && sortList[j - h] < sortValue; j -= h)
                     {
                         moveList[j] = moveList[j - h];
                         sortList[j] = sortList[j - h];
                     }
-                    moveList[j] = tmp1;
-                    sortList[j] = tmp2;
+                    moveList[j] = move;
+                    sortList[j] = sortValue;
                 }
             }
         }
@@ -3467,10 +3467,10 @@ namespace garvoVo.Logic.BVB.AI
                 {
                     if (game.CurrentRoundIndex < 5 || game.CurrentPhaseIndex < 4)
                     {
-                        int value = 0;
+                        int roundIndex = 0;
                         if (game.CurrentPhaseIndex >= 0)
                         {
-                            value = (5 * game.CurrentPhaseIndex + game.CurrentRoundIndex);
+                            roundIndex = (5 * game.CurrentPhaseIndex + game.CurrentRoundIndex);
                         }
                         foreach (KeyValuePair<int, Region> pair in game.Players[playerId].Map.Regions)
                         {
@@ -3492,7 +3492,7 @@ namespace garvoVo.Logic.BVB.AI
                                     currOpen |= BB7x7.NeighboringEmpty(new BB7x7(currOpen));
                                 }
                             }
-                            regionStatisticsByRound.Add(new int[] { pair.Key, value, regionOpenings }); //hashes remain constant across Games, but region ID refers to the local region
+                            regionStatisticsByRound.Add(new int[] { pair.Key, roundIndex, regionOpenings }); //hashes remain constant across Games, but region ID refers to the local region
                         }
                     }
                 }
@@ -3508,10 +3508,10 @@ namespace garvoVo.Logic.BVB.AI
                 // so the next decision gets the reduced continuation budget.
                 continuationTurn = (bestMoveChain[0].ActionIdentifier != "EndTurn"
                                     && bestMoveChain[0].ActionIdentifier != "RequestMapChoiceAndPlaceCastle");
-                AIActionHolder graphingChoice = bestMoveChain[0];
+                AIActionHolder chosenMove = bestMoveChain[0];
 
-                limiter.Update(game, graphingChoice, playerId);
-                BaseBVBAI.CallActualAction(playerId, graphingChoice, messageManager);
+                limiter.Update(game, chosenMove, playerId);
+                BaseBVBAI.CallActualAction(playerId, chosenMove, messageManager);
 
                 return;
             }
@@ -3659,7 +3659,7 @@ namespace garvoVo.Logic.BVB.AI
             int beforeSearchDepthLeft = depthLeft;
             int firstPlayerWorkers = gameCopy.Players[firstPlayer].Workers;
             int firstPlayerSilver = gameCopy.Players[firstPlayer].Silverlings;
-            bool firstPlayerJail = gameCopy.Players[firstPlayer].UsedSilverlings;
+            bool firstPlayerUsedSilverlings = gameCopy.Players[firstPlayer].UsedSilverlings;
             int firstPlayerQueueSize = gameCopy.RoundDescription.EnqueuedActions.Count;
             int firstDiceSize = gameCopy.Players[firstPlayer].Dice.Length;
             int[] firstDice = new int[firstDiceSize];
@@ -3761,7 +3761,7 @@ namespace garvoVo.Logic.BVB.AI
                 }
 
                 #region action and tree search body
-                int tempIndex = gameCopy.UndoActionsBase.Count;
+                int undoCountBefore = gameCopy.UndoActionsBase.Count;
                 int saveAlpha = alpha;
                 int saveBeta = beta;
 
@@ -3860,7 +3860,7 @@ namespace garvoVo.Logic.BVB.AI
                                     depthLeft += localReduction;
                                     // The move is unwound before the re-search, so the re-search
                                     // starts from the same position as the first try.
-                                    while (gameCopy.UndoActionsBase.Count > tempIndex)
+                                    while (gameCopy.UndoActionsBase.Count > undoCountBefore)
                                     {
                                         ActionController.DoFollowupUndo(gameCopy, gameCopy.Players[gameCopy.CurrentPlayer], aimm);
                                     }
@@ -3891,7 +3891,7 @@ namespace garvoVo.Logic.BVB.AI
                     // Undo entries are popped until the undo stack is back to the length it had
                     // before this move. That length marks exactly how many undo entries the move
                     // and its subtree added.
-                    while (gameCopy.UndoActionsBase.Count > tempIndex)
+                    while (gameCopy.UndoActionsBase.Count > undoCountBefore)
                     {
                         ActionController.DoFollowupUndo(gameCopy, gameCopy.Players[gameCopy.CurrentPlayer], aimm);
                     }
@@ -3957,7 +3957,7 @@ namespace garvoVo.Logic.BVB.AI
                     throw new Exception("Something wrong with undo");
 
                 if (firstPlayerSilver != gameCopy.Players[firstPlayer].Silverlings
-                    || firstPlayerJail != gameCopy.Players[firstPlayer].UsedSilverlings)
+                    || firstPlayerUsedSilverlings != gameCopy.Players[firstPlayer].UsedSilverlings)
                     throw new Exception("Something wrong with undo");
 
                 if (gameCopy.AwaitingInputFromPlayers.Count != firstAwaitingCount

@@ -23,11 +23,11 @@ namespace garvoVo.Logic.BVB.Controller
         {
             // Only the seed and setup rule are copied into a fresh object, so the returned data
             // carries no other fields of the stored additional data.
-            var npgi = (BVBAdditionalData) game.NetworkGameInfos.AdditionalGameData;
+            var additionalData = (BVBAdditionalData) game.NetworkGameInfos.AdditionalGameData;
             return new BVBAdditionalData
                 {
-                    RandomSeed = npgi.RandomSeed,
-                    SetupRule = npgi.SetupRule
+                    RandomSeed = additionalData.RandomSeed,
+                    SetupRule = additionalData.SetupRule
                 };
         }
 
@@ -46,11 +46,11 @@ namespace garvoVo.Logic.BVB.Controller
             // The seed and setup rule from the lobby settings are passed on to
             // GameLogicController.CreateNewGame along with the game type, id, turn time and player
             // name pairs.
-            var d = (BVBAdditionalData) gameDescription.AdditionalGameData;
+            var additionalData = (BVBAdditionalData) gameDescription.AdditionalGameData;
 
             return GameLogicController.CreateNewGame(
                 gameDescription.GameType, gameDescription.GameId, gameDescription.TurnTimeInMinutes,
-                gameDescription.SortedPlayerNamePairs, d.SetupRule, d.RandomSeed);
+                gameDescription.SortedPlayerNamePairs, additionalData.SetupRule, additionalData.RandomSeed);
         }
 
         public override void SetCasualAIPlayers<TMessageManager>(Game game, List<Guid> Ais, TMessageManager mm)
@@ -135,8 +135,8 @@ namespace garvoVo.Logic.BVB.Controller
 
         public override void RunServerAI<TMessageManager>(Game game, TMessageManager mm, IBaseAi ai)
         {
-            var _ai = (IBVBAI) ai;
-            var _mm = (IBVBMessageManager) mm;
+            var serverAI = (IBVBAI) ai;
+            var messageManager = (IBVBMessageManager) mm;
             // Only the first awaiting AI is played per call; with several AI players awaiting
             // input or the end of their turn, each needs its own call. A default Guid result means
             // no awaiting player is an AI.
@@ -151,39 +151,39 @@ namespace garvoVo.Logic.BVB.Controller
                 var pending = game.RoundDescription.ActionToComplete;
                 if (!game.AwaitingInputFromPlayers.Contains(aiGuid))
                 {
-                    _ai.DoEndTurn(game, _mm, aiGuid);
+                    serverAI.DoEndTurn(game, messageManager, aiGuid);
                     return;
                 }
                 if (game.GamePhase == GamePhase.ChooseMapPlaceCastle)
                 {
-                    _ai.DoChooseMapPlaceCastle(game, _mm, aiGuid, game.Players[aiGuid].OptionalMapID);
+                    serverAI.DoChooseMapPlaceCastle(game, messageManager, aiGuid, game.Players[aiGuid].OptionalMapID);
                     return;
                 }
                 switch (pending == null ? ActionType.PlayerTurn : pending.Type)
                 {
                     case ActionType.Castle:
-                        _ai.DoCastleBonusAction(game, _mm, aiGuid);
+                        serverAI.DoCastleBonusAction(game, messageManager, aiGuid);
                         break;
                     case ActionType.TakeGoods:
-                        _ai.DoTakeGoods(game, _mm, aiGuid, ((TakeGoodsAction) pending).Limited, ((TakeGoodsAction) pending).PreviousDepot);
+                        serverAI.DoTakeGoods(game, messageManager, aiGuid, ((TakeGoodsAction) pending).Limited, ((TakeGoodsAction) pending).PreviousDepot);
                         break;
                     case ActionType.SelectGoodsToIgnore:
-                        _ai.DoSelectGoodsToIgnore(game, _mm, aiGuid, ((SelectGoodsToIgnoreAction) pending).DepotIndex, ((SelectGoodsToIgnoreAction) pending).AmountToIgnore);
+                        serverAI.DoSelectGoodsToIgnore(game, messageManager, aiGuid, ((SelectGoodsToIgnoreAction) pending).DepotIndex, ((SelectGoodsToIgnoreAction) pending).AmountToIgnore);
                         break;
                     case ActionType.TakeTileFreely:
-                        _ai.DoTakeTileFreely(game, _mm, aiGuid, ((TakeTileFreelyAction) pending).Types);
+                        serverAI.DoTakeTileFreely(game, messageManager, aiGuid, ((TakeTileFreelyAction) pending).Types);
                         break;
                     case ActionType.PlaceTileFreely:
-                        _ai.DoPlaceTileFreely(game, _mm, aiGuid);
+                        serverAI.DoPlaceTileFreely(game, messageManager, aiGuid);
                         break;
                     case ActionType.SellGoodsFreely:
-                        _ai.DoSellGoodsFreely(game, _mm, aiGuid);
+                        serverAI.DoSellGoodsFreely(game, messageManager, aiGuid);
                         break;
                     case ActionType.ThrowDie:
-                        _ai.DoThrowDice(game, _mm, aiGuid, ((ThrowDieAction) pending).DieAmount);
+                        serverAI.DoThrowDice(game, messageManager, aiGuid, ((ThrowDieAction) pending).DieAmount);
                         break;
                     default:
-                        _ai.DoPlayerTurn(game, _mm, aiGuid);
+                        serverAI.DoPlayerTurn(game, messageManager, aiGuid);
                         break;
                 }
             });

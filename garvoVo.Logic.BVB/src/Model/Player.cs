@@ -244,19 +244,19 @@ namespace garvoVo.Logic.BVB.Model
 							{
 								Region region = Map.Regions[field.RegionId];
 
-								// if there is a building of the same color
-								BuildingType m_color = tile.BuildingType;
-								bool mySwitch1 = true;
+								// if there is a building of the same type
+								BuildingType buildingType = tile.BuildingType;
+								bool noSameBuilding = true;
 								foreach (int f in region.FieldIds)
 								{
-									if (Map.Fields[f].TileId != -1 && game.AllTiles[Map.Fields[f].TileId].BuildingType == m_color)
+									if (Map.Fields[f].TileId != -1 && game.AllTiles[Map.Fields[f].TileId].BuildingType == buildingType)
 									{
-										mySwitch1 = false;
+										noSameBuilding = false;
 										break;
 									}
 								}
 
-								if (!mySwitch1)
+								if (!noSameBuilding)
 									continue;
 							}
 
