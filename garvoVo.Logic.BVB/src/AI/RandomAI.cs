@@ -84,8 +84,7 @@ namespace garvoVo.Logic.BVB.AI
             // Only tiles of allowedColors should be offered; the pick itself does not check the
             // color again.
             List<AIActionHolder> actions = BaseBVBAI.GetAllTakeTileFreelyActions(playerId, allowedColors, game);
-            AIActionHolder ac = actions[game.RandGenerator.Next(actions.Count)];
-            BaseBVBAI.CallActualAction(playerId, ac, messageManager);
+            BaseBVBAI.CallActualAction(playerId, actions[game.RandGenerator.Next(actions.Count)], messageManager);
         }
 
         public void DoThrowDice(Game game, IBVBMessageManager messageManager, Guid playerId, int dieamount)

@@ -450,7 +450,7 @@ namespace garvoVo.Logic.BVB.AI
                 {
                     foreach (String ent in s.Split(','))
                     {
-                        list.Add((double)float.Parse(ent));
+                        list.Add(float.Parse(ent));
                     }
                 }
             }
@@ -1284,7 +1284,7 @@ namespace garvoVo.Logic.BVB.AI
                 aiPersonality = tempPers;
                 return parameters;
             }
-            double sqrtTurns = Math.Sqrt((double)turnsLeft);
+            double sqrtTurns = Math.Sqrt(turnsLeft);
             int fullWatersCount = BB7x7.bitcount(player.Map.FieldColorBitBoards[1] & player.Map.FilledFields);
             int numPlayers = game.PlayerGuidsSorted.Count;
             int biggestUnfilledCity = 0;
@@ -3261,8 +3261,7 @@ namespace garvoVo.Logic.BVB.AI
                 }
 
                 #region root
-                var currentTime = DateTime.UtcNow;
-                timeStart = currentTime;
+                timeStart = DateTime.UtcNow;
                 timeEnd = timeStart.AddSeconds(secondsThinkingTime);
                 thresholdTime = timeStart.AddSeconds(secondsThinkingTime * thresholdFraction);
 
@@ -3442,7 +3441,7 @@ namespace garvoVo.Logic.BVB.AI
                 {
                     List<double> sortList = new List<double>();
                     List<AIActionHolder> moveList = sortedPlayerTurnMoves(playerId, ref sortList, stage, depotIndex, amountToIgnore, optionalBoardId,
-                        allowedColors, limited, dieAmount); ;
+                        allowedColors, limited, dieAmount);
                     bestMoveChain[0] = moveList[0];
                 }
 
@@ -3528,7 +3527,7 @@ namespace garvoVo.Logic.BVB.AI
                 {
                     case Hash.HASH_BETA:
                         {
-                            short mem_value = hash.value[gameCopy.GetZobrist().zobristKey % (uint)hash.size];
+                            short mem_value = hash.value[gameCopy.GetZobrist().zobristKey % hash.size];
                             // Stored values are from the side to move, so they are negated when
                             // the thinking player is not current.
                             if (thinkingPlayer != gameCopy.CurrentPlayer) mem_value *= -1;
@@ -3543,7 +3542,7 @@ namespace garvoVo.Logic.BVB.AI
                         }
                     case Hash.HASH_ALPHA:
                         {
-                            short mem_value = hash.value[gameCopy.GetZobrist().zobristKey % (uint)hash.size];
+                            short mem_value = hash.value[gameCopy.GetZobrist().zobristKey % hash.size];
                             if (thinkingPlayer != gameCopy.CurrentPlayer) mem_value *= -1;
                             if (mem_value <= alpha)
                             {
@@ -3556,7 +3555,7 @@ namespace garvoVo.Logic.BVB.AI
                         }
                     case Hash.HASH_EXACT:
                         {
-                            short mem_value = hash.value[gameCopy.GetZobrist().zobristKey % (uint)hash.size];
+                            short mem_value = hash.value[gameCopy.GetZobrist().zobristKey % hash.size];
                             if (thinkingPlayer != gameCopy.CurrentPlayer) mem_value *= -1;
                             if (debugMode)
                                 aimm.DisplayAIThinking("Hash Exact\n");
@@ -3564,7 +3563,7 @@ namespace garvoVo.Logic.BVB.AI
                             // move chain so the root still has an action to play when this is the
                             // top node.
                             alpha = thinkingPlayerScore = mem_value;
-                            bestMoveChain[currDepth] = gameCopy.GetZobrist().CodeToAction(gameCopy, hash.sugg[gameCopy.GetZobrist().zobristKey % (uint)hash.size]);
+                            bestMoveChain[currDepth] = gameCopy.GetZobrist().CodeToAction(gameCopy, hash.sugg[gameCopy.GetZobrist().zobristKey % hash.size]);
                             return;
                         }
                     default: break;

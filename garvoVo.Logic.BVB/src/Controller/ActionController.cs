@@ -1176,8 +1176,7 @@ namespace garvoVo.Logic.BVB.Controller
                 // RoundGoods.
                 thisAction.undoGoodValue = game.RoundGoods[game.CurrentRoundIndex - 1];
                 game.GoodsDepots[whiteDieValue, game.RoundGoods[game.CurrentRoundIndex - 1]]++;
-                int currentRoundZeroIndexed = game.CurrentRoundIndex;
-                messageManager.DisplayAddGoodToDepot(currentRoundZeroIndexed, whiteDieValue, game.RoundGoods[game.CurrentRoundIndex - 1]);
+                messageManager.DisplayAddGoodToDepot(game.CurrentRoundIndex, whiteDieValue, game.RoundGoods[game.CurrentRoundIndex - 1]);
 
                 game.RoundDescription.EnqueuedActions.Add(new ChangePlayerAction() { NewPlayer = game.PlayerOrder[0] });
                 game.RoundDescription.EnqueuedActions.Add(new PlayerTurnAction());
@@ -1746,7 +1745,6 @@ namespace garvoVo.Logic.BVB.Controller
         private static void UndoShipUpgradeAction(BVBActionBase action, Game game, 
             Player activeplayer, IBVBMessageManager messageManager)
         {
-            ShipUpgradeAction thisAction = (ShipUpgradeAction)action;
             for (int i = game.ShipTrack.Length - 1; i >= 0; i--)
             {
                 if (game.ShipTrack[i].Contains(activeplayer.Id))
@@ -2050,7 +2048,6 @@ namespace garvoVo.Logic.BVB.Controller
             // A declined take (depot -1) moved no tile.
             if (thisAction.TileDepotIndex != -1)
             {
-                TileDepot chosenTileDepo = game.TileDepots[thisAction.TileDepotIndex];
                 GameComponentController.UndoTransferTileFromDepotToPlayer(game, thisAction.TileDepotIndex
                     , thisAction.TileSlotIndex, activeplayer, thisAction.PriorStorageContent, thisAction.PlayerTileStorageIndex);
             }
@@ -2068,7 +2065,6 @@ namespace garvoVo.Logic.BVB.Controller
             Player activeplayer, IBVBMessageManager messageManager)
         {
             TakeTileAction thisAction = (TakeTileAction)action;
-            TileDepot chosenTileDepo = game.TileDepots[thisAction.TileDepotIndex];
             activeplayer.Workers += thisAction.WorkersUsed;
             GameComponentController.UndoTransferTileFromDepotToPlayer(game, thisAction.TileDepotIndex
                 ,thisAction.TileSlotIndex,activeplayer,thisAction.PriorStorageContent, thisAction.PlayerTileStorageIndex);

@@ -59,14 +59,13 @@ namespace garvoVo.Logic.BVB.Controller
             // fewer than two humans remain, the game ends during this loop.
             foreach (var id in Ais)
             {
-                IAITakeOver(game, id, (IBVBMessageManager) mm);
+                IAITakeOver(game, id, mm);
             }
         }
 
         public override TypeSwitch CreateServerEndTurnTypeSwitch<TMessageManager>(
             Game game, Guid garvoVoAccountId, TMessageManager msgman)
         {
-            var g = game;
             var mm = (IBVBMessageManager) msgman;
 
             return new TypeSwitch()
@@ -75,19 +74,19 @@ namespace garvoVo.Logic.BVB.Controller
                         // The rules controller applies the step first; only then is it forwarded
                         // through the message manager, so if the controller throws for a move,
                         // that move is never sent on.
-                        GameLogicController.RequestCompleteIntegerList(g, garvoVoAccountId, mm, step.List);
+                        GameLogicController.RequestCompleteIntegerList(game, garvoVoAccountId, mm, step.List);
                         mm.RequestCompleteIntegerList(garvoVoAccountId, step.List);
                     })
                 .Case<RequestMapChoiceAndPlaceCastleSignal>(step =>
                     {
-                        GameLogicController.RequestMapChoiceAndPlaceCastle(g, garvoVoAccountId, mm, step.OptionalMap,
+                        GameLogicController.RequestMapChoiceAndPlaceCastle(game, garvoVoAccountId, mm, step.OptionalMap,
                                                                            step.CastlefieldId);
                         mm.RequestMapChoiceAndPlaceCastle(garvoVoAccountId, step.OptionalMap, step.CastlefieldId);
                     })
                 .Case<RequestTakeTileSignal>(
                     step =>
                         {
-                            GameLogicController.RequestTakeTile(g, garvoVoAccountId, mm, step.DieIndex,
+                            GameLogicController.RequestTakeTile(game, garvoVoAccountId, mm, step.DieIndex,
                                                                 step.TileDepotIndex, step.TileId,
                                                                 step.PlayerTileStorageIndex, step.TileSlotIndex);
                             mm.RequestTakeTile(garvoVoAccountId, step.DieIndex, step.TileDepotIndex, step.TileId,
@@ -95,20 +94,20 @@ namespace garvoVo.Logic.BVB.Controller
                         })
                 .Case<RequestPlaceTileSignal>(step =>
                     {
-                        GameLogicController.RequestPlaceTile(g, garvoVoAccountId, mm, step.DieIndex,
+                        GameLogicController.RequestPlaceTile(game, garvoVoAccountId, mm, step.DieIndex,
                                                              step.PlayerTileStorageIndex, step.TargetFieldId);
                         mm.RequestPlaceTile(garvoVoAccountId, step.DieIndex,
                                             step.PlayerTileStorageIndex, step.TargetFieldId);
                     })
                 .Case<RequestSellGoodsSignal>(step =>
                     {
-                        GameLogicController.RequestSellGoods(g, garvoVoAccountId, mm, step.DieIndex, step.GoodsStorageIndex);
+                        GameLogicController.RequestSellGoods(game, garvoVoAccountId, mm, step.DieIndex, step.GoodsStorageIndex);
                         mm.RequestSellGoods(garvoVoAccountId, step.DieIndex, step.GoodsStorageIndex);
                     })
                 .Case<RequestBuyTileSignal>(
                     step =>
                         {
-                            GameLogicController.RequestBuyTile(g, garvoVoAccountId, mm, step.TileId,
+                            GameLogicController.RequestBuyTile(game, garvoVoAccountId, mm, step.TileId,
                                                                step.PlayerTileStorageIndex, step.TileStorageIndex,
                                                                step.TileSlotIndex);
                             mm.RequestBuyTile(garvoVoAccountId, step.TileId, step.PlayerTileStorageIndex,
@@ -117,13 +116,13 @@ namespace garvoVo.Logic.BVB.Controller
                         })
                 .Case<RequestTakeWorkerSignal>(step =>
                     {
-                        GameLogicController.RequestTakeWorker(g, garvoVoAccountId, mm, step.DieIndex);
+                        GameLogicController.RequestTakeWorker(game, garvoVoAccountId, mm, step.DieIndex);
 
                         mm.RequestTakeWorker(garvoVoAccountId, step.DieIndex);
                     })
                 .Case<RequestCompleteIntegerSignal>(step =>
                     {
-                        GameLogicController.RequestCompleteInteger(g, garvoVoAccountId, mm, step.Integer);
+                        GameLogicController.RequestCompleteInteger(game, garvoVoAccountId, mm, step.Integer);
                         mm.RequestCompleteInteger(garvoVoAccountId, step.Integer);
                     });
         }

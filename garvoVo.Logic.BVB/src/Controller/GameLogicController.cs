@@ -90,45 +90,44 @@ namespace garvoVo.Logic.BVB.Controller
             };
 
 
-            var retgame = game;
             // Every player's first due time is the current time plus one turn. For example, a 5
             // minute turn started at 12:00 gives 12:05.
-            retgame.MetaGameInfos.PlayerDueTimes = sortedPlayerNamePairs.Select(pic => pic.Id).ToDictionary(guid => guid, guid => DateTime.UtcNow + retgame.MetaGameInfos.TimeForTurn);
+            game.MetaGameInfos.PlayerDueTimes = sortedPlayerNamePairs.Select(pic => pic.Id).ToDictionary(guid => guid, guid => DateTime.UtcNow + game.MetaGameInfos.TimeForTurn);
 
             // The pools draw from the shared generator in this order. Reordering these calls
             // changes which tiles a given seed produces.
-            retgame.BlackTilePool = GameComponentController.CreateBlackTilePool(retgame.RandGenerator);
-            retgame.PastureTilePool = GameComponentController.CreatePastureTilePool(retgame.RandGenerator);
-            retgame.BuildingTilePool = GameComponentController.CreateBuildingTilePool(retgame.RandGenerator);
-            retgame.KnowledgeTilePool = GameComponentController.CreateKnowledgeTilePool(retgame.RandGenerator);
+            game.BlackTilePool = GameComponentController.CreateBlackTilePool(game.RandGenerator);
+            game.PastureTilePool = GameComponentController.CreatePastureTilePool(game.RandGenerator);
+            game.BuildingTilePool = GameComponentController.CreateBuildingTilePool(game.RandGenerator);
+            game.KnowledgeTilePool = GameComponentController.CreateKnowledgeTilePool(game.RandGenerator);
 
             // Array allocation leaves the elements null, so every list and depot is created here
             // before use.
-            for (int i = 0; i < retgame.CompletionBonuses.Length; i++)
-                retgame.CompletionBonuses[i] = new List<Guid>();
-            for (int i = 0; i < retgame.ShipTrack.Length; i++)
-                retgame.ShipTrack[i] = new List<Guid>();
-            for (int i = 0; i < retgame.TileDepots.Length; i++)
-                retgame.TileDepots[i] = new TileDepot { TileIDs = new[] { -1, -1, -1, -1 }, HasColor = new bool[6] };
+            for (int i = 0; i < game.CompletionBonuses.Length; i++)
+                game.CompletionBonuses[i] = new List<Guid>();
+            for (int i = 0; i < game.ShipTrack.Length; i++)
+                game.ShipTrack[i] = new List<Guid>();
+            for (int i = 0; i < game.TileDepots.Length; i++)
+                game.TileDepots[i] = new TileDepot { TileIDs = new[] { -1, -1, -1, -1 }, HasColor = new bool[6] };
             // Each of the six goods starts with a supply of 7.
-            for (int i = 0; i < retgame.GoodsLeft.Length; i++)
-                retgame.GoodsLeft[i] = 7;
+            for (int i = 0; i < game.GoodsLeft.Length; i++)
+                game.GoodsLeft[i] = 7;
 
-            retgame.TurnSteps.Add(new TurnStep());
+            game.TurnSteps.Add(new TurnStep());
             // Player order in the list fixes PlayerGuidsSorted, and so the seating order. A
             // repeated id overwrites the earlier player but still adds a second entry to the
             // sorted list.
             foreach (var playerIdNamePair in sortedPlayerNamePairs)
             {
                 var playerId =  playerIdNamePair.Id;
-                retgame.Players[playerId] = PlayerController.CreatePlayer(playerIdNamePair.Name, playerId);
-                retgame.Players[playerId].ImageUrl = playerIdNamePair.ImageUrl;
-                retgame.PlayerGuidsSorted.Add(playerId);
+                game.Players[playerId] = PlayerController.CreatePlayer(playerIdNamePair.Name, playerId);
+                game.Players[playerId].ImageUrl = playerIdNamePair.ImageUrl;
+                game.PlayerGuidsSorted.Add(playerId);
             }
             
             // The Zobrist object is built last, after all players and components exist.
-            retgame.Zobrist = new Zobrist(retgame);
-            return retgame;
+            game.Zobrist = new Zobrist(game);
+            return game;
         }
 
         /// <summary>
@@ -420,7 +419,7 @@ namespace garvoVo.Logic.BVB.Controller
                 throw new Exception("Nothing left to undo");
             }
             var lastAction = game.UndoActionsBase.Last();
-            game.UndoActionsBase.RemoveAt(game.UndoActionsBase.Count() - 1);
+            game.UndoActionsBase.RemoveAt(game.UndoActionsBase.Count - 1);
 
             Player undoPlayer;
             // An empty UndoPlayer id means the action belongs to no player, so null is passed on.

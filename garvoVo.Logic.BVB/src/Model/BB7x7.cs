@@ -394,14 +394,13 @@ namespace garvoVo.Logic.BVB.Model
             // Returns the index of the lowest set bit: bb ^ (bb - 1) keeps that bit and all bits
             // below it, and the multiply-and-shift turns this into a 6-bit table index.
             ulong debruijn64 = 0x03F79D71B4CB0A89L;
-            ulong bbTemp = bb;
             // An empty board returns 63, which is never a board cell, so callers must check for
             // zero themselves when it matters.
-            if (bbTemp == 0)
+            if (bb == 0)
             {
-                return (int)63;
+                return 63;
             }
-            return index64[((bbTemp ^ (bbTemp - 1)) * debruijn64) >> 58];
+            return index64[((bb ^ (bb - 1)) * debruijn64) >> 58];
         }
 
         public static int bitscan(BB7x7 bb)
