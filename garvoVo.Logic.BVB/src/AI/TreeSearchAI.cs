@@ -458,8 +458,8 @@ namespace garvoVo.Logic.BVB.AI
             int z = 0;
             for (int i = 0; i < NUM_PERSONALITIES; i++)
             {
-                aiParameters[i] = new double[71];
-                for (int k = 0; k < 71; k++)
+                aiParameters[i] = new double[(int)AI_PARAMETER.NUM_AI_PARAMETERS];
+                for (int k = 0; k < (int)AI_PARAMETER.NUM_AI_PARAMETERS; k++)
                 {
                     aiParameters[i][k] = list[z++];
                 }
@@ -472,7 +472,7 @@ namespace garvoVo.Logic.BVB.AI
             
             for (int i = 0; i < NUM_PERSONALITIES; i++)
             {
-                for (int k = 0; k < 71; k++)             
+                for (int k = 0; k < (int)AI_PARAMETER.NUM_AI_PARAMETERS; k++)             
                     b.Append(String.Format("{0},", aiParameters[i][k]));                
                 
                 // Drops the trailing comma so each row has exactly 71 fields, as loadParameters
@@ -775,7 +775,7 @@ namespace garvoVo.Logic.BVB.AI
 
             double sqrtTurns = Math.Sqrt(turnsLeft);
 
-            int fullWatersCount = BB7x7.bitcount(player.Map.FieldColorBitBoards[1] & player.Map.FilledFields);
+            int fullWatersCount = BB7x7.bitcount(player.Map.FieldColorBitBoards[(int)FieldColor.River] & player.Map.FilledFields);
             int biggestUnfilledCity = 0;
             bool hasDuplicateKnowledge = player.CollectedKnowledge.Contains(Knowledge.CanPlaceSameBuidlingsNextToEachOther);
             for (int i = 0; i < 3; i++)
@@ -1285,7 +1285,7 @@ namespace garvoVo.Logic.BVB.AI
                 return parameters;
             }
             double sqrtTurns = Math.Sqrt(turnsLeft);
-            int fullWatersCount = BB7x7.bitcount(player.Map.FieldColorBitBoards[1] & player.Map.FilledFields);
+            int fullWatersCount = BB7x7.bitcount(player.Map.FieldColorBitBoards[(int)FieldColor.River] & player.Map.FilledFields);
             int numPlayers = game.PlayerGuidsSorted.Count;
             int biggestUnfilledCity = 0;
             bool hasDuplicateKnowledge = player.CollectedKnowledge.Contains(Knowledge.CanPlaceSameBuidlingsNextToEachOther);
@@ -1974,7 +1974,7 @@ namespace garvoVo.Logic.BVB.AI
                     hold += turnsLeft * aiParameters[aiPersonality][(int)AI_PARAMETER.K_BUY_CENTER];
                     break;
                 case 7: //1 palyer per animal
-                    if (emptyByColor[0] > 0)
+                    if (emptyByColor[(int)FieldColor.Pasture] > 0)
                         hold += sqrtTurns * aiParameters[aiPersonality][(int)AI_PARAMETER.K_1PT_ANIMAL];
                     break;
                 case 8: //Worker, exchange of 2 tradegoods
@@ -2146,7 +2146,7 @@ namespace garvoVo.Logic.BVB.AI
                             spacesWithoutAnimals--;
                         }
                     }
-                    hold += Math.Min(400 * Math.Min(spacesWithoutAnimals, emptyByColor[0]),
+                    hold += Math.Min(400 * Math.Min(spacesWithoutAnimals, emptyByColor[(int)FieldColor.Pasture]),
                         aiParameters[aiPersonality][(int)AI_PARAMETER.K_4PT_ANIMAL_TYPE] * sqrtTurns);
                     break;
                 case 25: //Goods worth 1
@@ -2214,7 +2214,7 @@ namespace garvoVo.Logic.BVB.AI
                     break;
 
                 case 7: //1 palyer per animal
-                    if (emptyByColor[0] > 0)
+                    if (emptyByColor[(int)FieldColor.Pasture] > 0)
                         parameters[(int)AI_PARAMETER.K_1PT_ANIMAL] += sqrtTurns * multiplier;
                     break;
 
@@ -2425,7 +2425,7 @@ namespace garvoVo.Logic.BVB.AI
                         }
                     }
                     if (400 * spacesWithoutAnimals > aiParameters[aiPersonality][(int)AI_PARAMETER.K_4PT_ANIMAL_TYPE] * sqrtTurns
-                            && emptyByColor[0] > aiParameters[aiPersonality][(int)AI_PARAMETER.K_4PT_ANIMAL_TYPE] * sqrtTurns)
+                            && emptyByColor[(int)FieldColor.Pasture] > aiParameters[aiPersonality][(int)AI_PARAMETER.K_4PT_ANIMAL_TYPE] * sqrtTurns)
                     {
                         parameters[(int)AI_PARAMETER.K_4PT_ANIMAL_TYPE] += sqrtTurns * multiplier;
                     }

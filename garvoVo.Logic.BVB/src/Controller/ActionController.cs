@@ -765,34 +765,34 @@ namespace garvoVo.Logic.BVB.Controller
             // working. Slot 2 and slot 3 are filled only for 3 or more and 4 or more players.
             game.TileDepots[0].TileIDs[0] = 2;
             game.TileDepots[0].TileIDs[1] = GameComponentController.GetNextFromPile(game.BuildingTilePool);
-            game.TileDepots[0].HasColor[1] = true;
-            game.TileDepots[0].HasColor[2] = true; 
+            game.TileDepots[0].HasColor[(int)FieldColor.River] = true;
+            game.TileDepots[0].HasColor[(int)FieldColor.City] = true; 
 
             game.TileDepots[1].TileIDs[0] = 0;
             game.TileDepots[1].TileIDs[1] = GameComponentController.GetNextFromPile(game.KnowledgeTilePool);
-            game.TileDepots[1].HasColor[5] = true;
-            game.TileDepots[1].HasColor[4] = true;
+            game.TileDepots[1].HasColor[(int)FieldColor.Castle] = true;
+            game.TileDepots[1].HasColor[(int)FieldColor.Knowledge] = true;
 
             game.TileDepots[2].TileIDs[0] = GameComponentController.GetNextFromPile(game.PastureTilePool);
             game.TileDepots[2].TileIDs[1] = GameComponentController.GetNextFromPile(game.BuildingTilePool);
-            game.TileDepots[2].HasColor[0] = true;
-            game.TileDepots[2].HasColor[2] = true;
+            game.TileDepots[2].HasColor[(int)FieldColor.Pasture] = true;
+            game.TileDepots[2].HasColor[(int)FieldColor.City] = true;
 
             game.TileDepots[3].TileIDs[0] = 2;
             game.TileDepots[3].TileIDs[1] = GameComponentController.GetNextFromPile(game.BuildingTilePool);
-            game.TileDepots[3].HasColor[1] = true;
-            game.TileDepots[3].HasColor[2] = true;
+            game.TileDepots[3].HasColor[(int)FieldColor.River] = true;
+            game.TileDepots[3].HasColor[(int)FieldColor.City] = true;
 
 
             game.TileDepots[4].TileIDs[0] = 4;
             game.TileDepots[4].TileIDs[1] = GameComponentController.GetNextFromPile(game.KnowledgeTilePool);
-            game.TileDepots[4].HasColor[3] = true;
-            game.TileDepots[4].HasColor[4] = true;
+            game.TileDepots[4].HasColor[(int)FieldColor.Mountain] = true;
+            game.TileDepots[4].HasColor[(int)FieldColor.Knowledge] = true;
 
             game.TileDepots[5].TileIDs[0] = GameComponentController.GetNextFromPile(game.BuildingTilePool);
             game.TileDepots[5].TileIDs[1] = GameComponentController.GetNextFromPile(game.PastureTilePool);
-            game.TileDepots[5].HasColor[2] = true;
-            game.TileDepots[5].HasColor[0] = true;
+            game.TileDepots[5].HasColor[(int)FieldColor.City] = true;
+            game.TileDepots[5].HasColor[(int)FieldColor.Pasture] = true;
 
             // The central depot gets 4 black tiles, plus 2 more for each extra player above 2, up
             // to 8. Its HasColor follows each drawn tile's colour.
@@ -806,19 +806,19 @@ namespace garvoVo.Logic.BVB.Controller
             if (game.Players.Count > 2)
             {
                 game.TileDepots[0].TileIDs[2] = GameComponentController.GetNextFromPile(game.KnowledgeTilePool);
-                game.TileDepots[0].HasColor[4] = true;
+                game.TileDepots[0].HasColor[(int)FieldColor.Knowledge] = true;
 
                 game.TileDepots[1].TileIDs[2] = GameComponentController.GetNextFromPile(game.BuildingTilePool);
-                game.TileDepots[1].HasColor[2] = true;
+                game.TileDepots[1].HasColor[(int)FieldColor.City] = true;
 
                 game.TileDepots[2].TileIDs[2] = 2;
-                game.TileDepots[2].HasColor[1] = true;
+                game.TileDepots[2].HasColor[(int)FieldColor.River] = true;
 
                 game.TileDepots[3].TileIDs[2] = GameComponentController.GetNextFromPile(game.PastureTilePool);
-                game.TileDepots[3].HasColor[0] = true;
+                game.TileDepots[3].HasColor[(int)FieldColor.Pasture] = true;
 
                 game.TileDepots[4].TileIDs[2] = GameComponentController.GetNextFromPile(game.BuildingTilePool);
-                game.TileDepots[4].HasColor[2] = true;
+                game.TileDepots[4].HasColor[(int)FieldColor.City] = true;
 
                 if (game.Players.Count == 3)
                 {
@@ -827,18 +827,18 @@ namespace garvoVo.Logic.BVB.Controller
                     if(game.CurrentPhaseIndex == 1 || game.CurrentPhaseIndex == 3)
                     {
                         game.TileDepots[5].TileIDs[2] = 4;
-                        game.TileDepots[5].HasColor[3] = true;
+                        game.TileDepots[5].HasColor[(int)FieldColor.Mountain] = true;
                     }
                     else
                     {
                         game.TileDepots[5].TileIDs[2] = 0;
-                        game.TileDepots[5].HasColor[5] = true;
+                        game.TileDepots[5].HasColor[(int)FieldColor.Castle] = true;
                     }
                 }
                 else
                 {
                     game.TileDepots[5].TileIDs[2] = 0;
-                    game.TileDepots[5].HasColor[5] = true;
+                    game.TileDepots[5].HasColor[(int)FieldColor.Castle] = true;
                 }
                 for (int i = 0; i < 2; i++)
                 {
@@ -851,22 +851,22 @@ namespace garvoVo.Logic.BVB.Controller
             if (game.Players.Count > 3)
             {
                 game.TileDepots[0].TileIDs[3] = GameComponentController.GetNextFromPile(game.PastureTilePool);
-                game.TileDepots[0].HasColor[0] = true;
+                game.TileDepots[0].HasColor[(int)FieldColor.Pasture] = true;
 
                 game.TileDepots[1].TileIDs[3] = GameComponentController.GetNextFromPile(game.BuildingTilePool);
-                game.TileDepots[1].HasColor[2] = true;
+                game.TileDepots[1].HasColor[(int)FieldColor.City] = true;
 
                 game.TileDepots[2].TileIDs[3] = GameComponentController.GetNextFromPile(game.KnowledgeTilePool);
-                game.TileDepots[2].HasColor[4] = true;
+                game.TileDepots[2].HasColor[(int)FieldColor.Knowledge] = true;
 
                 game.TileDepots[3].TileIDs[3] = 4;
-                game.TileDepots[3].HasColor[3] = true;
+                game.TileDepots[3].HasColor[(int)FieldColor.Mountain] = true;
 
                 game.TileDepots[4].TileIDs[3] = GameComponentController.GetNextFromPile(game.BuildingTilePool);
-                game.TileDepots[4].HasColor[2] = true;
+                game.TileDepots[4].HasColor[(int)FieldColor.City] = true;
 
                 game.TileDepots[5].TileIDs[3] = 2;
-                game.TileDepots[5].HasColor[1] = true;
+                game.TileDepots[5].HasColor[(int)FieldColor.River] = true;
 
                 for (int i = 0; i < 2; i++)
                 {

@@ -181,7 +181,7 @@ namespace garvoVo.Logic.BVB.Model
         // East corner
         public static readonly ulong E_CORNER = 283691314579464uL;
 
-        // South cast corner
+        // South east corner
         public static readonly ulong SE_CORNER = 134744079uL;
 
         // South west corner
@@ -200,7 +200,7 @@ namespace garvoVo.Logic.BVB.Model
         // NO East corner
         public static readonly ulong NOT_E_CORNER = 248368964552583uL;
 
-        // NO South cast corner
+        // NO South east corner
         public static readonly ulong NOT_SE_CORNER = 532060144387968uL;
 
         // NO South west corner
