@@ -1747,9 +1747,9 @@ namespace garvoVo.Logic.BVB.AI
                     // Maps turnsLeft to a phase slot for the mine weight. 25 turns gives 5 - 24/5
                     // = 1, and 1 turn gives 5. Slot 5 is MINE_PHASE_A + 5, which equals
                     // GOODS_BASE.
-                    int knowledgeRound = (5 - (turnsLeft - 1) / 5); //very loose bound for worker being placed in early round
+                    int phaseSlot = (5 - (turnsLeft - 1) / 5); //very loose bound for worker being placed in early round
 
-                    value += aiParameters[aiPersonality][(int)AI_PARAMETER.MINE_PHASE_A + knowledgeRound];
+                    value += aiParameters[aiPersonality][(int)AI_PARAMETER.MINE_PHASE_A + phaseSlot];
                     if (game.CurrentRoundIndex < 4)
                     {
                         value += 100;
@@ -1915,9 +1915,9 @@ namespace garvoVo.Logic.BVB.AI
                 }
                 case FieldColor.Mountain:
                 {
-                    int knowledgeRound = (5 - (turnsLeft - 1) / 5); //very loose bound for worker being placed in early round
+                    int phaseSlot = (5 - (turnsLeft - 1) / 5); //very loose bound for worker being placed in early round
 
-                    parameters[(int)AI_PARAMETER.MINE_PHASE_A + knowledgeRound] += multiplier;
+                    parameters[(int)AI_PARAMETER.MINE_PHASE_A + phaseSlot] += multiplier;
                     break;
                 }
                 case FieldColor.Pasture:
